@@ -2,7 +2,6 @@
  * Exposes one compile-time string key shared across the game's screens.
  */
 using System;
-using DG.Tweening;
 using UnityEngine;
 using Random = UnityEngine.Random;
 

@@ -7,7 +7,7 @@ using Obnedor;
 using Obnedor.MobaFrameworkUnity;
 using UnityEngine;
 
-using MiniJSON;
+using Obnedor.MiniJSON;
 
 /// <summary>
 /// Per-request component; each StartRequest resets retryCount and every attempt replaces
@@ -143,7 +143,7 @@ public class MFRequest : MonoBehaviour
 	{
 		get {
 			string url = string.Empty;
-			url = UniLib.ScriptableSingletonBase<UniLibSettings>.GetInstance().ProductionURL;
+			url = Obnedor.UniLib.ScriptableSingletonBase<Obnedor.UniLib.UniLibSettings>.GetInstance().ProductionURL;
 			DeviceConsole.Log("-OZ-: get ServerPhpURL "+url);
 			return url;
 		}
@@ -225,7 +225,7 @@ public class MFRequest : MonoBehaviour
 	#endregion
 
 	#region Request External Methods
-	public IEnumerator StartRequest(string request_code, string request_parm, ConnectionMode mode)
+	public IEnumerator StartRequest(string request_code, string request_parm = "", ConnectionMode mode = ConnectionMode.Normal)
 	{		
 		DeviceConsole.Log("-OZ-:MFRequest StartRequest");
 		CommonManager commonManager = CommonManager.GetInstance();

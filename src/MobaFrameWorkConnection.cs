@@ -20,7 +20,7 @@ public class MobaFrameWorkConnection : MonoBehaviour
 	public void init(){
 		MobaFramework.Init();
 		
-		var settingsInstance = UniLib.ScriptableSingletonBase<Obnedor.MobaFrameworkUnity.FrameworkSettings>.GetInstance();
+		var settingsInstance = Obnedor.UniLib.ScriptableSingletonBase<Obnedor.MobaFrameworkUnity.FrameworkSettings>.GetInstance();
 
 		MobaFramework.Setup( MFRequest.ServerPhpURL+"/server.php",
 				                   ApplicationInfo.AppVersion,

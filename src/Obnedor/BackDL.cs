@@ -620,7 +620,7 @@ namespace Obnedor
 			request	= MFRequest.AttachRequest( gameObject );
 			request.ignoreAutoReactionErrorType = MFRequestErrorType.All;
 			yield return StartCoroutine( request.StartRequest( "resource_list", string.Empty, MFRequest.ConnectionMode.Normal ) );
-			if( request.requestData.errorType != MFRequestErrorType.None )
+			if( request.requestData.errorType != MFRequestErrorType.Non )
 			{
 				TextVRAM.addText( "BackDL:Got Resource List is Error" );
 				isError	= true;

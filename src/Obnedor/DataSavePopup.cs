@@ -1,5 +1,4 @@
 using UnityEngine;
-using ScenarioEngine.Extensions;
 
 namespace Obnedor{
 	public class DataSavePopup : MonoBehaviour

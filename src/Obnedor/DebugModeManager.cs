@@ -1710,7 +1710,7 @@ namespace Obnedor
             string message = string.Empty;
             // A ResourceVersion error type is handled like None. A reply flagged only for that
             // still has its responseCode and data used.
-            if (request.requestData.errorType == MFRequestErrorType.None ||
+            if (request.requestData.errorType == MFRequestErrorType.Non ||
                 request.requestData.errorType == MFRequestErrorType.ResourceVersion) {
                 // 2000 is the only success code. Any other code takes the error branch below.
                 if (request.requestData.responseCode == "2000") {
@@ -1807,7 +1807,7 @@ namespace Obnedor
 
             string title = string.Empty;
             string message = string.Empty;
-            if (request.requestData.errorType == MFRequestErrorType.None ||
+            if (request.requestData.errorType == MFRequestErrorType.Non ||
                 request.requestData.errorType == MFRequestErrorType.ResourceVersion) {
                 if (request.requestData.responseCode == "2000") {
                     // データ引継ぎ復帰処理
@@ -1892,7 +1892,7 @@ namespace Obnedor
 
             string title = string.Empty;
             string message = string.Empty;
-            if (request.requestData.errorType == MFRequestErrorType.None ||
+            if (request.requestData.errorType == MFRequestErrorType.Non ||
                 request.requestData.errorType == MFRequestErrorType.ResourceVersion) {
                 if (request.requestData.responseCode == "2000") {
                     // データ引継ぎ復帰処理
@@ -1993,7 +1993,7 @@ namespace Obnedor
             int EqualFlg = 0;
             int BeforeSetting = 0;
             // ===================================
-            if (request.requestData.errorType == MFRequestErrorType.None ||
+            if (request.requestData.errorType == MFRequestErrorType.Non ||
                 request.requestData.errorType == MFRequestErrorType.ResourceVersion) {
                 if (request.requestData.responseCode == "2000") {
 
@@ -2152,7 +2152,7 @@ namespace Obnedor
             string title = string.Empty;
             string message = string.Empty;
             int mailid_regist = 0;
-            if (request.requestData.errorType == MFRequestErrorType.None ||
+            if (request.requestData.errorType == MFRequestErrorType.Non ||
                 request.requestData.errorType == MFRequestErrorType.ResourceVersion) {
                 if (request.requestData.responseCode == "2000") {
                     Dictionary<string, object> dic = ObnedorTools.ToSimpleDictionary(request.requestData.data);
@@ -2225,7 +2225,7 @@ namespace Obnedor
             string title = string.Empty;
             string message = string.Empty;
             int addchange_regist = 0;
-            if (request.requestData.errorType == MFRequestErrorType.None ||
+            if (request.requestData.errorType == MFRequestErrorType.Non ||
                 request.requestData.errorType == MFRequestErrorType.ResourceVersion) {
                 if (request.requestData.responseCode == "2000") {
                     Dictionary<string, object> dic = ObnedorTools.ToSimpleDictionary(request.requestData.data);
@@ -2290,7 +2290,7 @@ namespace Obnedor
             string title = string.Empty;
             string message = string.Empty;
             int passreset_regist = 0;
-            if (request.requestData.errorType == MFRequestErrorType.None ||
+            if (request.requestData.errorType == MFRequestErrorType.Non ||
                 request.requestData.errorType == MFRequestErrorType.ResourceVersion) {
                 if (request.requestData.responseCode == "2000") {
                     Dictionary<string, object> dic = ObnedorTools.ToSimpleDictionary(request.requestData.data);
@@ -2353,7 +2353,7 @@ namespace Obnedor
             string title = string.Empty;
             string message = string.Empty;
             int account_linkset = 0;
-            if (request.requestData.errorType == MFRequestErrorType.None ||
+            if (request.requestData.errorType == MFRequestErrorType.Non ||
                 request.requestData.errorType == MFRequestErrorType.ResourceVersion) {
                 if (request.requestData.responseCode == "2000") {
                     Dictionary<string, object> dic = ObnedorTools.ToSimpleDictionary(request.requestData.data);

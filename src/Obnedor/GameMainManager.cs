@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using ScenarioEngine;
-using ScenarioEngine.Parser;
+using static ScenarioEngine.Parser;
 
 namespace Obnedor
 {
@@ -115,7 +115,7 @@ namespace Obnedor
 				}
 				SetTextSetting(numOfLine, interval);
 					
-				if (Setting.location == Setting.DataLocation.Release)
+				if (Setting.location == Setting.DataLocation.PhoneDownload)
 				{
 					StartEngine();
 				}
@@ -465,9 +465,9 @@ namespace Obnedor
 			{
 				// A download already running returned earlier, so only idle, finished or failed
 				// states start one again.
-				if (status == BackDL.STATUS.ErrorEnd || status == BackDL.STATUS.Idle || status == BackDL.STATUS.Success)
+				if (status == BackDL.STATUS.ErrorEnd || status == BackDL.STATUS.Non || status == BackDL.STATUS.Success)
 				{
-					bdl.StartDownload(Aspect.isOverFULLHDbyWidth());
+					bdl.StartDownload(Aspect.isOverFULLHDbyWidth(), false, 6);
 				}
 			}
 		}

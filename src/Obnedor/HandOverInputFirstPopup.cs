@@ -30,7 +30,7 @@ namespace Obnedor
             DataManager dataManager = DataManager.GetDataManager();
             SystemSaveData systemSaveData = dataManager.systemSaveData;
 
-            if (systemSaveData.IsEltenorIDRegist)
+            if (systemSaveData.IsNmpIDRegist)
             {
                 this.regist_disp.SetActive(true);
                 this.unregist_disp.SetActive(false);
@@ -48,7 +48,7 @@ namespace Obnedor
             SystemSaveData systemSaveData = dataManager.systemSaveData;
             // Marks the first check as done before the owner starts first play, so the flag is set
             // even if that handler changes scene.
-            systemSaveData.SetEltenorIDFirstCheckFlg(true);
+            systemSaveData.SetNmpIDFirstCheckFlg(true);
             SendMessageGameObject.SendMessage("OnFirstPlayButton");
         }
 

@@ -48,8 +48,8 @@ namespace Obnedor
                 SystemSaveData systemSaveData = dataManager.systemSaveData;
                 // Showing the registered layout also marks the first check and link display flags
                 // as done.
-                systemSaveData.SetEltenorIDFirstCheckFlg(true);
-                systemSaveData.SetEltenorIDLinkDispFlg(true);
+                systemSaveData.SetNmpIDFirstCheckFlg(true);
+                systemSaveData.SetNmpIDLinkDispFlg(true);
             }
         }
 

@@ -40,7 +40,7 @@ namespace Obnedor
 			yield return StartCoroutine(req.StartRequest("handover_regist", param));
 			
 			// 正常終了
-			if(req.requestData.errorType == MFRequestErrorType.None || req.requestData.errorType == MFRequestErrorType.ResourceVersion){
+			if(req.requestData.errorType == MFRequestErrorType.Non || req.requestData.errorType == MFRequestErrorType.ResourceVersion){
 				DataManager dataManager = DataManager.GetDataManager();
 				dataManager.systemSaveData.HandoverLockOFF();				// ハンドオーバーロック解除
 				TwoButtonPopup popup = TwoButtonPopup.Create ();

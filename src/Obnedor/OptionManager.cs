@@ -93,7 +93,7 @@ namespace Obnedor
 				yield return StartCoroutine(req.StartRequest("handover_code"));
 				Indicator.Stop();
 				
-				if(req.requestData.errorType == MFRequestErrorType.None)
+				if(req.requestData.errorType == MFRequestErrorType.Non)
 				{	
 					// The popup is created before the code is saved. The save sets the handover
 					// lock and then stores the code.

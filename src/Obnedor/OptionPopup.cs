@@ -108,7 +108,7 @@ namespace Obnedor
 			yield return StartCoroutine( req.StartRequest("user_inquirycode",String.Empty,MFRequest.ConnectionMode.Normal) );
 			Indicator.Stop();
 
-			if(req.requestData.errorType == MFRequestErrorType.NoError ||
+			if(req.requestData.errorType == MFRequestErrorType.Non ||
 			   req.requestData.errorType == MFRequestErrorType.ResourceVersion){
 				// 問い合わせＮＯ担当者へ通知
 				Dictionary<string,object> dic = req.requestData.data.ToSimpleDictionary();

@@ -69,7 +69,7 @@ namespace Obnedor {
 			// A ResourceVersion result is still treated as usable data and falls through to the
 			// list parsing; any other error ends loading with the buttons enabled and the icons
 			// left as they are.
-			if(request.requestData.errorType != MFRequestErrorType.Success)
+			if(request.requestData.errorType != MFRequestErrorType.Non)
 			{
 				//リソース容量不足
 				if(request.requestData.errorType == MFRequestErrorType.ResourceVersion)
@@ -224,7 +224,7 @@ namespace Obnedor {
 			);
 			
 			//成功ｺｰﾄﾞ
-			if(request.requestData.errorType == MFRequestErrorType.Success || request.requestData.errorType == MFRequestErrorType.ResourceVersion)
+			if(request.requestData.errorType == MFRequestErrorType.Non || request.requestData.errorType == MFRequestErrorType.ResourceVersion)
 			{
 				if( request.requestData.responseCode == "2000"){
 					message = "プレゼントコードの入力\nありがとうございました！\n\nプレゼントアイテムを追加\nしましたのでご利用下さい。";

@@ -31,7 +31,7 @@ namespace Obnedor
 		public enum Status{ Non , NetworkError , GetNumberError , NotNeedRestore , RestoreSuccess , RestoreError };
 		public Status status;
 
-		public static RestorePopup Create( GameObject top , bool _bDispAtExist , bool _bForce ,bool _bSilent)
+		public static RestorePopup Create( GameObject top , bool _bDispAtExist = true , bool _bForce = true ,bool _bSilent = false)
 		{
             RestorePopup rPopup = ObnedorTools.CreateFromResourcePrefabInParent<RestorePopup>(PrefabPath,top);
 			rPopup.setInitParam( _bDispAtExist , _bForce ,_bSilent);

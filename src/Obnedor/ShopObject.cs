@@ -246,7 +246,7 @@ public class ShopObject : MonoBehaviour
 		req.ignoreAutoReactionErrorType = MFRequestErrorType.ResourceVersion;
 		yield return StartCoroutine( req.StartRequest( "shop_ispurchase", param, MFRequest.ConnectionMode.Normal ) );
 		
-		if ( req.requestData.errorType != MFRequestErrorType.NoError ) 
+		if ( req.requestData.errorType != MFRequestErrorType.Non ) 
 		{
 			#if DEBUG
 			Debug.LogError( req.requestData.errorMessage );

@@ -289,7 +289,7 @@ namespace Obnedor
 			
 			Indicator.Stop();
 			
-			if (mfReq.requestData.errorType == MFRequestErrorType.None ||
+			if (mfReq.requestData.errorType == MFRequestErrorType.Non ||
 				mfReq.requestData.errorType == MFRequestErrorType.ResourceVersion)
 			{
 				Dictionary<string, object> dic  = mfReq.requestData.data.ToSimpleDictionary();
@@ -376,7 +376,7 @@ namespace Obnedor
 			Indicator.Stop();
 			
 			// 結果取得
-			if (mfReq.requestData.errorType == MFRequestErrorType.None ||
+			if (mfReq.requestData.errorType == MFRequestErrorType.Non ||
 				mfReq.requestData.errorType == MFRequestErrorType.ResourceVersion)
 			{
 				TwoButtonPopup	popup	= TwoButtonPopup.Create();
@@ -760,7 +760,7 @@ namespace Obnedor
 			
 			string title	= string.Empty;
 			string message	= string.Empty;
-			if (request.requestData.errorType == MFRequestErrorType.None ||
+			if (request.requestData.errorType == MFRequestErrorType.Non ||
 				request.requestData.errorType == MFRequestErrorType.ResourceVersion)
 			{
 				if (request.requestData.responseCode == "2000")
@@ -876,7 +876,7 @@ namespace Obnedor
 			
 			string title	= string.Empty;
 			string message	= string.Empty;
-			if (request.requestData.errorType == MFRequestErrorType.None ||
+			if (request.requestData.errorType == MFRequestErrorType.Non ||
 				request.requestData.errorType == MFRequestErrorType.ResourceVersion)
 			{
 				if (request.requestData.responseCode == "2000")
@@ -987,7 +987,7 @@ namespace Obnedor
 			
 			string title	= string.Empty;
 			string message	= string.Empty;
-			if (request.requestData.errorType == MFRequestErrorType.None ||
+			if (request.requestData.errorType == MFRequestErrorType.Non ||
 				request.requestData.errorType == MFRequestErrorType.ResourceVersion)
 			{
 				if (request.requestData.responseCode == "2000")
@@ -1092,7 +1092,7 @@ namespace Obnedor
 			int		EqualFlg 		= 0;
 			int		BeforeSetting	= 0;
 
-			if (request.requestData.errorType == MFRequestErrorType.None ||
+			if (request.requestData.errorType == MFRequestErrorType.Non ||
 				request.requestData.errorType == MFRequestErrorType.ResourceVersion)
 			{
 				if (request.requestData.responseCode == "2000")
@@ -1251,7 +1251,7 @@ namespace Obnedor
 
 			int mailid_regist = 0;
 
-			if (request.requestData.errorType == MFRequestErrorType.None ||
+			if (request.requestData.errorType == MFRequestErrorType.Non ||
 				request.requestData.errorType == MFRequestErrorType.ResourceVersion)
 			{
 				if (request.requestData.responseCode == "2000")
@@ -1335,7 +1335,7 @@ namespace Obnedor
 			
 			int addchange_regist = 0;
 			
-			if (request.requestData.errorType == MFRequestErrorType.None ||
+			if (request.requestData.errorType == MFRequestErrorType.Non ||
 				request.requestData.errorType == MFRequestErrorType.ResourceVersion)
 			{
 				if (request.requestData.responseCode == "2000")
@@ -1409,7 +1409,7 @@ namespace Obnedor
 			
 			int passreset_regist = 0;
 			
-			if (request.requestData.errorType == MFRequestErrorType.None ||
+			if (request.requestData.errorType == MFRequestErrorType.Non ||
 				request.requestData.errorType == MFRequestErrorType.ResourceVersion)
 			{
 				if (request.requestData.responseCode == "2000")
@@ -1508,7 +1508,7 @@ namespace Obnedor
 			
 			int account_linkset = 0;
 			
-			if (request.requestData.errorType == MFRequestErrorType.None ||
+			if (request.requestData.errorType == MFRequestErrorType.Non ||
 				request.requestData.errorType == MFRequestErrorType.ResourceVersion)
 			{
 				if (request.requestData.responseCode == "2000")
@@ -1791,7 +1791,7 @@ namespace Obnedor
 
 			this.isGotNews	= true;
 			
-			if (request.requestData.errorType == MFRequestErrorType.None ||
+			if (request.requestData.errorType == MFRequestErrorType.Non ||
 				request.requestData.errorType == MFRequestErrorType.ResourceVersion)
 			{
 				string text		= string.Empty;

@@ -253,7 +253,7 @@ namespace Obnedor
                 yield return StartCoroutine(request.StartRequest("main_invite",param));
                 // A ResourceVersion result counts as a success here, so its response code is still
                 // checked.
-                if (request.requestData.errorType == MFRequestErrorType.Success ||
+                if (request.requestData.errorType == MFRequestErrorType.Non ||
                     request.requestData.errorType == MFRequestErrorType.ResourceVersion){
                     if (request.requestData.responseCode == "2000"){
                         err_mes = "招待コードの入力\nありがとうございました！\n\nプレゼントアイテムを追加\nしましたのでご利用下さい。";
@@ -332,7 +332,7 @@ namespace Obnedor
             yield return StartCoroutine(request.StartRequest("kusanone_regist",param));
             bool is_rankup = false;
             int rankup_count = 0;
-            if (request.requestData.errorType == MFRequestErrorType.Success ||
+            if (request.requestData.errorType == MFRequestErrorType.Non ||
                 request.requestData.errorType == MFRequestErrorType.ResourceVersion){
                 if (request.requestData.responseCode == "2000"){
                     var dic = request.requestData.data.ToSimpleDictionary();

@@ -118,7 +118,7 @@ namespace ScenarioEngine
             fontmap = null;
         }
 
-        public static OnDestroyDelegate GetScenarioEngineDestroyDelegate() {
+        public static ScenarioEngine.OnDestroyDelegate GetScenarioEngineDestroyDelegate() {
             return Character.FontmapDestroy;
         }
 

@@ -35,9 +35,9 @@ namespace ScenarioEngine
 			Initialize();
 		}
 
-		public static OnDestroyDelegate GetScenarioEngineDestroyDelegate()
+		public static ScenarioEngine.OnDestroyDelegate GetScenarioEngineDestroyDelegate()
 		{
-			return new OnDestroyDelegate(Clear);
+			return new ScenarioEngine.OnDestroyDelegate(Clear);
 		}
 
 		/// <summary>

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Obnedor;
+using MiniJSON = Obnedor.MiniJSON;
 
 namespace ScenarioEngine
 {

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using Obnedor;
+using MiniJSON = Obnedor.MiniJSON;
 
 namespace ScenarioEngine
 {

@@ -17,7 +17,7 @@ namespace ScenarioEngine.Plugin
         {
             // During skip at HOME the chapter prompt is left out, so fast-forward is not stopped
             // by a popup.
-            if ( Setting.location == Setting.LOCATION.HOME )
+            if ( Setting.location == Setting.DataLocation.WindowsLocal )
             {
                 return;
             }

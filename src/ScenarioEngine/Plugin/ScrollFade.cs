@@ -2,7 +2,6 @@ namespace ScenarioEngine.Plugin
 {
 	using System.Collections.Generic;
 	using UnityEngine;
-	using ScenarioEngine;
 
 	/// <summary>
 	/// Scrolls a new background image in over the current one on the BackGround layer. The "def"
