@@ -32,8 +32,8 @@ namespace UnityEngine
         {
             foreach (string ext in extensions)
             {
-                string file = Path.Combine(EngineHost.ResourcesPath, path + ext);
-                if (!File.Exists(file)) continue;
+                string file = IgnoringCase(EngineHost.ResourcesPath, path + ext);
+                if (file == null) continue;
                 Object o;
                 if (!cache.TryGetValue(file, out o))
                 {
@@ -45,6 +45,21 @@ namespace UnityEngine
                 if (o != null && type.IsInstanceOfType(o)) return o;
             }
             return null;
+        }
+
+        // Resource paths match whatever the case of their letters, as in Unity.
+        static string IgnoringCase(string folder, string path)
+        {
+            foreach (string part in path.Split('/'))
+            {
+                if (!Directory.Exists(folder)) return null;
+                string next = Path.Combine(folder, part);
+                if (!File.Exists(next) && !Directory.Exists(next))
+                    next = Array.Find(Directory.GetFileSystemEntries(folder), e => string.Equals(Path.GetFileName(e), part, StringComparison.OrdinalIgnoreCase));
+                if (next == null) return null;
+                folder = next;
+            }
+            return File.Exists(folder) ? folder : null;
         }
 
         public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { done = true }; }
