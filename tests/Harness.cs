@@ -26,6 +26,23 @@ public sealed class Game : IDisposable
 
 	public static string NewDataFolder() { return Path.Combine(Path.GetTempPath(), "obnedor-test-" + Guid.NewGuid().ToString("N")); }
 
+	/// <summary>Puts chapter 1's bundles on the device, where a finished download leaves them.</summary>
+	public void PlaceChapter1()
+	{
+		using (System.Net.Http.HttpClient http = new System.Net.Http.HttpClient())
+		{
+			string root = Server.BaseUrl + "/res/1.0.0.a/";
+			var chapters = System.Text.Json.JsonSerializer.Deserialize<System.Collections.Generic.Dictionary<string, int>>(
+				http.GetStringAsync(root + "ResourcesInChapter.txt").Result);
+			foreach (string name in chapters.Keys)
+			{
+				string file = Path.Combine(Data, "persistent", name);
+				Directory.CreateDirectory(Path.GetDirectoryName(file));
+				File.WriteAllBytes(file, http.GetByteArrayAsync(root + (name.StartsWith("Image/") ? "base/" : "") + name).Result);
+			}
+		}
+	}
+
 	public string Screen { get { return EngineHost.DescribeScreen(); } }
 
 	public void Load(string scene) { EngineHost.LoadScene(scene); }

@@ -15,4 +15,7 @@ public class UIInput : MonoBehaviour
 			if (label != null) label.text = mValue;
 		}
 	}
+
+	// Typed text, added at the end of the value.
+	public void Insert(string text) { value = mValue + text; }
 }

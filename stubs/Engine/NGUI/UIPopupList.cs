@@ -27,6 +27,9 @@ public class UIPopupList : MonoBehaviour
 
 	public void Clear() { items.Clear(); }
 
+	// A tap on one of the listed items.
+	public void Select(string item) { if (items.Contains(item)) value = item; }
+
 	void Start()
 	{
 		if (string.IsNullOrEmpty(mSelected) && items.Count > 0) value = items[0];

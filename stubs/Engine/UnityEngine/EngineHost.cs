@@ -203,7 +203,8 @@ namespace UnityEngine
                 if (c is Behaviour && !((Behaviour)c).enabled) continue;
                 string what = null;
                 if (Is(c, "UILabel") && !string.IsNullOrEmpty(Read(c, "text") as string)) what = "label \"" + ((string)Read(c, "text")).Replace("\n", "\\n") + "\"";
-                else if (Is(c, "UISprite") && !string.IsNullOrEmpty(Read(c, "spriteName") as string)) what = "sprite " + Read(c, "spriteName");
+                else if (Is(c, "UISprite") && !string.IsNullOrEmpty(Read(c, "spriteName") as string))
+                    what = "sprite " + Read(c, "spriteName") + ((float)Read(c, "fillAmount") < 1f ? " fill " + ((float)Read(c, "fillAmount")).ToString("0.00", System.Globalization.CultureInfo.InvariantCulture) : "");
                 else if (Is(c, "UITexture") && Read(c, "mainTexture") is Object) what = "texture " + ((Object)Read(c, "mainTexture")).name;
                 else if (c is AudioSource && ((AudioSource)c).isPlaying && ((AudioSource)c).clip != null) what = "sound " + ((AudioSource)c).clip.name;
                 if (what != null) sb.Append(PathOf(g.transform)).Append(": ").Append(what).Append('\n');
