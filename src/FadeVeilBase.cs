@@ -20,8 +20,10 @@ public class FadeVeilBase : MonoBehaviour
 
 	private UIRect veil;
 
-	// A new fade ends the one before it.
+	// A new fade ends the one before it, unless that one already goes the same way: a scene that asks for the same
+	// fade out every frame then gets it once, and every handler fires when it ends.
 	private int fadeCount = 0;
+	private int runningTo = -1;
 
 	void Awake()
 	{
@@ -36,12 +38,14 @@ public class FadeVeilBase : MonoBehaviour
 	public void FadeOut(FadeType type)
 	{
 		fadeType = type;
+		if (runningTo == 1) return;
 		StartCoroutine(Fade(1.0f, type == FadeType.Now_Now ? 0.0f : fadeTime, false));
 	}
 
 	private IEnumerator Fade(float to, float time, bool isIn)
 	{
 		int count = ++fadeCount;
+		runningTo = (int)to;
 		float from = veil.alpha;
 		float start = Time.time;
 		do
@@ -51,6 +55,7 @@ public class FadeVeilBase : MonoBehaviour
 			veil.alpha = time > 0.0f ? Mathf.Lerp(from, to, (Time.time - start) / time) : to;
 		} while (Time.time - start < time);
 		veil.alpha = to;
+		runningTo = -1;
 
 		Action finished = isIn ? onFadeInFinished : onFadeOutFinished;
 		if (isIn) onFadeInFinished = null; else onFadeOutFinished = null;

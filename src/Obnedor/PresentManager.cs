@@ -48,7 +48,7 @@ namespace Obnedor {
 			int retrycount = 0;
 
 			//持ってるｱｲﾃﾑ数
-			InfoUpdate.UpdateIndicator();
+			StartCoroutine(InfoUpdate.UpdateIndicator());
 			
 			yield return StartCoroutine(base.FadeIn());
 			
@@ -248,7 +248,7 @@ namespace Obnedor {
 				}
 			}
 
-			InfoUpdate.UpdateIndicator();
+			StartCoroutine(InfoUpdate.UpdateIndicator());
 			Indicator.Stop();
 
 			// Any other response code or request error leaves the message empty, so no popup is
