@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine: the player loop (EngineHost): engine state, scenes from the scene table, frames paced to
 // real time, message calls, and a text description of the screen. Used by the player and the tests.
 using System;
+using System.Linq;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
@@ -142,7 +143,11 @@ namespace UnityEngine
 
         public static void Send(string objectName, string method, string arg)
         {
-            GameObject go = GameObject.Find(objectName);
+            // "Name#2" is the second active object of that name (e.g. the second choice of a selection).
+            int hash = objectName.LastIndexOf('#'), n;
+            GameObject go = hash > 0 && int.TryParse(objectName.Substring(hash + 1), out n)
+                ? objects.FindAll(o => !o.destroyed && o.activeInHierarchy && o.name == objectName.Substring(0, hash)).ElementAtOrDefault(n - 1)
+                : GameObject.Find(objectName);
             if (go == null) { Output.WriteLine("[send] no active object named " + objectName); return; }
             go.SendMessage(method, arg);
         }
@@ -177,7 +182,7 @@ namespace UnityEngine
             catch (Exception e) { Debug.LogException(e); }
         }
 
-        // The scene, open popups, then each active label, sprite, texture and playing sound, prefixed with its object path.
+        // The scene, open popups, then each active label, sprite, texture and playing sound (muted while the listener's volume is 0), prefixed with its object path.
         public static string DescribeScreen()
         {
             StringBuilder sb = new StringBuilder();
@@ -187,7 +192,7 @@ namespace UnityEngine
                 if (g.destroyed || !g.activeInHierarchy) continue;
                 Transform p = g.transform.parentT;
                 bool root = g.name.Contains("PopupRoot") || g.name.Contains("PopupUIRoot");
-                if (!root && (((object)p != null && p.name.Contains("PopupRoot")) || g.name.EndsWith("(Clone)")))
+                if (!root && (((object)p != null && p.name.Contains("PopupRoot")) || (g.name.EndsWith("(Clone)") && IsPopup(g))))
                     sb.Append("popup: ").Append(PathOf(g.transform)).Append('\n');
             }
             foreach (GameObject g in objects.ToArray())
@@ -197,7 +202,8 @@ namespace UnityEngine
 
         static void Describe(GameObject g, StringBuilder sb)
         {
-            if (!g.activeInHierarchy) return;
+            // Off the screen (e.g. a pool of unused glyphs parked far away) is not shown.
+            if (!g.activeInHierarchy || Math.Abs(g.transform.position.x) >= 2000 || Math.Abs(g.transform.position.y) >= 2000) return;
             foreach (Component c in g.components)
             {
                 if (c is Behaviour && !((Behaviour)c).enabled) continue;
@@ -206,10 +212,30 @@ namespace UnityEngine
                 else if (Is(c, "UISprite") && !string.IsNullOrEmpty(Read(c, "spriteName") as string))
                     what = "sprite " + Read(c, "spriteName") + ((float)Read(c, "fillAmount") < 1f ? " fill " + ((float)Read(c, "fillAmount")).ToString("0.00", System.Globalization.CultureInfo.InvariantCulture) : "");
                 else if (Is(c, "UITexture") && Read(c, "mainTexture") is Object) what = "texture " + ((Object)Read(c, "mainTexture")).name;
-                else if (c is AudioSource && ((AudioSource)c).isPlaying && ((AudioSource)c).clip != null) what = "sound " + ((AudioSource)c).clip.name;
-                if (what != null) sb.Append(PathOf(g.transform)).Append(": ").Append(what).Append('\n');
+                else if (c is AudioSource && ((AudioSource)c).isPlaying && ((AudioSource)c).clip != null) what = "sound " + ((AudioSource)c).clip.name + (AudioListener.volume <= 0f ? " (muted)" : "");
+                if (what == null) continue;
+                string prefix = PathOf(g.transform) + ": label \"";
+                // The story's text is one label a glyph: consecutive glyphs of one layer make one line.
+                if (what.Length == 9 && what.StartsWith("label ") && sb.ToString().EndsWith("\"\n") && LastLine(sb).StartsWith(prefix))
+                    sb.Length -= 2;
+                else sb.Append(PathOf(g.transform)).Append(": ").Append(what.StartsWith("label ") ? "label \"" : what);
+                if (what.StartsWith("label ")) sb.Append(what, 7, what.Length - 8).Append('"');
+                sb.Append('\n');
             }
             foreach (Transform t in g.transform.children.ToArray()) Describe(t.gameObject, sb);
+        }
+
+        static string LastLine(StringBuilder sb)
+        {
+            string text = sb.ToString(0, sb.Length - 1);
+            return text.Substring(text.LastIndexOf('\n') + 1);
+        }
+
+        static bool IsPopup(GameObject g)
+        {
+            foreach (Component c in g.components)
+                if (c.GetType().Name.EndsWith("Popup") || c.GetType().Name.EndsWith("Operation") || Is(c, "UIWindow")) return true;
+            return false;
         }
 
         static bool Is(Component c, string typeName)
