@@ -5,8 +5,9 @@ namespace Obnedor
 {
 	/// <summary>
 	/// 表示待ちポップアップの退避場所.
-	/// EvacuateObject hides a popup under a holder kept across scene loads; ComeBack returns the
-	/// last one saved to the given root, so popups come back newest first.
+	/// EvacuateObject moves a popup out of sight under a holder kept across scene loads, where it
+	/// goes on running (a closing popup finishes closing); ComeBack returns the last one saved to
+	/// the given root, so popups come back newest first.
 	/// </summary>
 	public static class PopupSaveArea
 	{
@@ -21,11 +22,11 @@ namespace Obnedor
 			if (area == null)
 			{
 				area = new GameObject("PopupSaveArea");
+				area.transform.localPosition = new Vector3(10000, 0, 0);
 				Object.DontDestroyOnLoad(area);
 			}
 			area.transform.localScale = scale;
-			popup.transform.parent = area.transform;
-			popup.SetActive(false);
+			popup.transform.SetParent(area.transform, false);
 			saved.Add(popup);
 		}
 
@@ -40,8 +41,7 @@ namespace Obnedor
 				saved.RemoveAt(saved.Count - 1);
 				if (popup != null)
 				{
-					popup.transform.parent = root.transform;
-					popup.SetActive(true);
+					popup.transform.SetParent(root.transform, false);
 					return true;
 				}
 			}

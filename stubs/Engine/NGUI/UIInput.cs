@@ -16,6 +16,6 @@ public class UIInput : MonoBehaviour
 		}
 	}
 
-	// Typed text, added at the end of the value.
-	public void Insert(string text) { value = mValue + text; }
+	// Typed text, added at the end of the value; a disabled field takes none.
+	public void Insert(string text) { if (enabled) value = mValue + text; }
 }

@@ -1,5 +1,5 @@
 // Stand-in for NGUI: UIPanel (alpha, clip range), UIRoot, and the value bars UIProgressBar,
-// UISlider and UIScrollBar.
+// UISlider and UIScrollBar (a drag moves the value and tells the receiver).
 using UnityEngine;
 
 public class UIPanel : UIRect
@@ -19,6 +19,16 @@ public class UIProgressBar : MonoBehaviour
 {
 	[SerializeField] float mValue = 1f;
 	public float value { get { return mValue; } set { mValue = Mathf.Clamp01(value); } }
+	// The receiver of the change (set in the prefab, as the slider's change notification).
+	public GameObject eventReceiver;
+	public string functionName;
+
+	// A drag of the thumb to a position (0..1): the player's "send <bar> OnDragTo <value>".
+	void OnDragTo(string position)
+	{
+		value = float.Parse(position, System.Globalization.CultureInfo.InvariantCulture);
+		if (eventReceiver != null && !string.IsNullOrEmpty(functionName)) eventReceiver.SendMessage(functionName, SendMessageOptions.DontRequireReceiver);
+	}
 }
 
 public class UISlider : UIProgressBar { }

@@ -1,0 +1,216 @@
+using System.IO;
+using System.Linq;
+using Obnedor;
+using UnityEngine;
+using Xunit;
+
+public class DebugTests
+{
+	static DataManager Data { get { return DataManager.GetDataManager(); } }
+
+	/// <summary>A new player who accepted the terms and was registered by the title, then on the given debug screen.</summary>
+	static Game Registered(string scene)
+	{
+		Game game = new Game();
+		game.Load("Start");
+		Assert.True(game.UntilScreen("TermsCheckPopup(Clone)/AgreeButton"), game.Screen);
+		game.Send("AgreeButton", "OnClick");
+		Assert.True(game.Until(() => Data.systemSaveData.UserID != 0 && game.Log.ToString().Contains("Response[account_check]")));
+		game.Load(scene);
+		game.Run(1);
+		return game;
+	}
+
+	static string Page()
+	{
+		ScenarioEngine.TextLayer text = ScenarioEngine.LayerManager.GetCurrentTextLayer<ScenarioEngine.TextLayer>();
+		return text == null ? "" : string.Concat(text.characters.Select(c => c.chara));
+	}
+
+	static void Type(Game game, string input, string text) { game.Send(input, "Insert", text); }
+
+	[Fact]
+	public void InfoScreenShowsIdsAndFlagsAndItsTogglesFlipThem()
+	{
+		using (Game game = Registered("DebugMode"))
+		{
+			Assert.Contains("member id:" + Data.systemSaveData.UserID + "\\nUUID:" + MobaFramework.GetUUID(), game.Screen);
+			Assert.Contains("Base url: " + Game.Server.BaseUrl, game.Screen);
+			Assert.Contains("termsCheck：1", game.Screen);
+			game.Send("TermsFlgButton", "OnClick");
+			game.Send("UnlinkFlgButton", "OnClick");
+			Assert.Equal(0, PlayerPrefs.GetInt("termsCheck", 0));
+			Assert.True(Data.systemSaveData.IsNmpIDUnlink);
+			Assert.Contains("IsNmpIDUnlink：True", game.Screen);
+		}
+	}
+
+	[Fact]
+	public void APickedScenarioFilePlays()
+	{
+		using (Game game = Registered("DebugMode"))
+		{
+			game.PlaceChapter1();
+			game.Send("ChapterPopupList", "Select", "cp1");
+			game.Send("ChapterSetButton", "OnClick");
+			game.Send("ScenarioPopupList", "Select", "103");
+			game.Send("ChapterJumpButton", "OnClick");
+			Assert.Equal("/cp1/cp1-103.txt", Data.autoSaveData.Filename);
+			Assert.True(game.Until(() => Page().Contains("街の門")), game.Screen);
+		}
+	}
+
+	[Fact]
+	public void CrystalsSetOnTheServerShowInTheTopMenu()
+	{
+		using (Game game = Registered("DebugMode"))
+		{
+			Type(game, "CrystalNum", "500");
+			game.Send("StatusSubmitButton", "OnClick");
+			Assert.True(game.UntilScreen("サーバーのデータを更新しました"));
+			Assert.Equal(500, Data.limiterItems.FreeCrystalNum);
+			game.Send("ToTopMenuButton", "OnClick");
+			Assert.True(game.UntilScreen("TopMenu/Counter/crystal: label \"500\""), game.Screen);
+		}
+	}
+
+	[Fact]
+	public void TheServerRefusesTheFreePassAndStockWings()
+	{
+		using (Game game = Registered("DebugMode"))
+		{
+			game.Send("FreepathButton", "OnClick");
+			Type(game, "StockWingNum", "3");
+			game.Send("StatusSubmitButton", "OnClick");
+			Assert.True(game.UntilScreen("サーバーのデータを更新しました"));
+			Assert.Contains("\"response\":\"4190\"", game.Log.ToString());
+			Assert.False(Data.limiterItems.FreeWing);
+			Assert.Equal(0, Data.limiterItems.StockWingNum);
+			Assert.Contains("DebugMode/StockWingNum: label \"0\"", game.Screen);
+		}
+	}
+
+	[Fact]
+	public void TestHelpersUseAWingShowPopupsAndForceADownload()
+	{
+		using (Game game = Registered("DebugMode"))
+		{
+			int wings = Data.limiterItems.WingNum;
+			game.Send("UsePocketWingButton", "OnClick");
+			game.Run(0.5f);
+			Assert.Contains("Pocket Fether : " + (wings - 1), game.Screen);
+			game.Send("Popup2Button", "OnClick");
+			Assert.True(game.UntilScreen("ポップアップ表示テスト"));
+			Assert.Contains("いいえ", game.Screen);
+			game.Send("LeftButton", "OnClick");
+			game.Send("ForceDataDLButton", "OnClick");
+			Assert.True(game.UntilScreen("scene: DataDL"));
+		}
+	}
+
+	[Fact]
+	public void WipingTheDownloadedDataMakesTheNextStoryDownloadAgain()
+	{
+		using (Game game = Registered("DebugMode"))
+		{
+			game.PlaceChapter1();
+			game.Send("DeleteUserDataButton", "OnClick");
+			Assert.Empty(Directory.GetFiles(ScenarioEngine.ResourceManager.AssetBundleRootPath, "*", SearchOption.AllDirectories));
+			Assert.Equal("0.0.0", ApplicationInfo.ResourceVersion);
+			game.Send("ToTopMenuButton", "OnClick");
+			// The menu takes taps once its start-up checks (the last reads the episode flowcharts) are done.
+			Assert.True(game.Until(() => game.Log.ToString().Contains("chapterEV_flow2")));
+			game.Run(1);
+			game.Send("GameStart", "OnClick");
+			Assert.True(game.UntilScreen("scene: DataDL"), game.Screen);
+		}
+	}
+
+	[Fact]
+	public void WipingTheUserQuitsWithANewDeviceIdAndNoSave()
+	{
+		using (Game game = Registered("DebugMode"))
+		{
+			string uuid = MobaFramework.GetUUID();
+			game.Send("DeleteUserButton", "OnClick");
+			Assert.True(EngineHost.QuitRequested);
+			Assert.NotEqual(uuid, MobaFramework.GetUUID());
+			Assert.False(File.Exists(Path.Combine(game.Data, "persistent", "oz_savedata.dat")));
+		}
+	}
+
+	[Fact]
+	public void AMailIdRegisteredHereMovesThePlayerToAnotherDevice()
+	{
+		int member;
+		using (Game game = Registered("DebugMode"))
+		{
+			member = Data.systemSaveData.UserID;
+			game.Send("MailIDRegistOpenButton", "OnClick");
+			Assert.True(game.UntilScreen("MailIDRegistPopup(Clone)"));
+			Type(game, "RegistMailInput", "debug" + member + "@example.com");
+			Type(game, "RegistPassInput", "secret1");
+			Type(game, "RegistPassReInput", "secret1");
+			game.Send("MailIDRegistSendButton", "OnClick");
+			Assert.True(game.UntilScreen("登録内容の確認"));
+			game.Send("LeftButton", "OnClick");
+			Assert.True(game.UntilScreen("メールを送信しました"), game.Screen);
+		}
+		using (Game other = Registered("DebugMode"))
+		{
+			Assert.NotEqual(member, Data.systemSaveData.UserID);
+			other.Send("MailIDHandoverOpenButton", "OnClick");
+			Assert.True(other.UntilScreen("MailIDHandoverPopup(Clone)"));
+			Type(other, "HandoverMailInput", "debug" + member + "@example.com");
+			Type(other, "HandoverPassInput", "secret1");
+			other.Send("MailIDHandoverStartButton", "OnClick");
+			Assert.True(other.UntilScreen("データの引き継ぎが\\n完了しました。"), other.Screen);
+			other.Send("LeftButton", "OnClick");
+			Assert.True(other.Until(() => Data.systemSaveData.UserID == member), other.Screen);
+		}
+	}
+
+	[Fact]
+	public void ActionReportCountsAreSetOnTheServerAndItsSwitchesSaved()
+	{
+		using (Game game = Registered("DebugModeKusanone"))
+		{
+			Type(game, "KusanoneCountText", "1000");
+			game.Send("KusanoneSubmitButton", "OnClick");
+			Assert.True(game.UntilScreen("サーバーのデータを更新しました"));
+			Assert.Equal(1000, Data.systemSaveData.KusanoneCount);
+			Assert.NotEqual(0, Data.systemSaveData.KusanoneRank);
+			game.Send("LeftButton", "OnClick");
+			// The saved switch is kept, but the daily limit's bypass always reads off.
+			game.Send("KusanoneLimitButton", "OnClick");
+			Assert.Contains("LimitText: label \"未解除\"", game.Screen);
+			game.Send("KusanonePopupClearButton", "OnClick");
+			Assert.True(game.UntilScreen("ポップアップ表示状態をクリアしました"));
+			Assert.True(Data.systemSaveData.isShowPresentPopup);
+		}
+	}
+
+	[Fact]
+	public void FlowchartFlagScreenSetsFlagsChapterClearAndEpisodeFlag()
+	{
+		using (Game game = Registered("DebugModeFlowJump"))
+		{
+			Type(game, "SetFlagName", "F001");
+			game.Send("SetFlagButton", "OnClick");
+			Assert.Equal("1", Data.gameRootData.Flags["F001"]);
+			Type(game, "ClearFlagName", "F001");
+			game.Send("ClearFlagButton", "OnClick");
+			Assert.False(Data.gameRootData.Flags.ContainsKey("F001"));
+			Type(game, "ChangeChapter", "3");
+			Type(game, "ChangeParagraph", "2");
+			game.Send("ChangeChapterButton", "OnClick");
+			Assert.True(game.UntilScreen("TopChapter:3-2"), game.Screen);
+			game.Send("LeftButton", "OnClick");
+			game.Send("ChangeClearButton", "OnClick");
+			Assert.Contains("クリア状況:クリア済み", game.Screen);
+			game.Send("EPFlgButton", "OnClick");
+			Assert.True(game.UntilScreen("開放済"));
+			Assert.True(Data.limiterItems.OpenAllEpisode);
+		}
+	}
+}

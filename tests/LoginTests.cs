@@ -1,0 +1,105 @@
+using System;
+using System.Collections;
+using Obnedor;
+using UnityEngine;
+using Xunit;
+
+public class LoginTests
+{
+	static bool Said(Game game, string text) { return game.Log.ToString().Contains(text); }
+
+	static ScenarioEngine.ScenarioEngine Engine()
+	{
+		UnityEngine.Object[] engines = UnityEngine.Object.FindObjectsOfType(typeof(ScenarioEngine.ScenarioEngine));
+		return engines.Length == 0 ? null : (ScenarioEngine.ScenarioEngine)engines[0];
+	}
+
+	static IEnumerator Then(IEnumerator first, Action after) { yield return first; after(); }
+
+	/// <summary>Changes the player's free items on the server, as the debug screen does.</summary>
+	static void DebugStatus(Game game, string param)
+	{
+		MFRequest request = MFRequest.AttachRequest(new GameObject("DebugStatus"));
+		bool done = false;
+		request.StartCoroutine(Then(request.StartRequest("debug_status", param), () => done = true));
+		Assert.True(game.Until(() => done));
+	}
+
+	[Fact]
+	public void ANewPlayerRegistersOnceAndLogsInToTheTopMenuWithTheServersCounts()
+	{
+		string data = Game.NewDataFolder();
+		int member;
+		using (Game game = new Game(data))
+		{
+			game.Load("Start");
+			Assert.True(game.UntilScreen("AgreeButton"), game.Screen);
+			game.Send("AgreeButton", "OnClick");
+			Assert.True(game.Until(() => Said(game, "Response[account_check]")), game.Log.ToString());
+			Assert.True(Said(game, "Response[user_regist]"));
+			member = DataManager.GetDataManager().systemSaveData.UserID;
+			Assert.NotEqual(0, member);
+			game.Send("TouchButton", "OnClick");
+			Assert.True(game.UntilScreen("FirstPlayButton"), game.Screen);
+			game.Send("FirstPlayButton", "OnClick");
+			Assert.True(game.Until(() => EngineHost.CurrentScene != "Title"));
+		}
+		using (Game again = new Game(data))
+		{
+			again.Load("Start");
+			Assert.True(again.Until(() => Said(again, "Response[account_check]")), again.Log.ToString());
+			Assert.False(Said(again, "user_regist"));
+			Assert.Equal(member, DataManager.GetDataManager().systemSaveData.UserID);
+			DebugStatus(again, "&crystal=7&pocket=2");
+			again.Send("TouchButton", "OnClick");
+			// A player without an autosave starts the story; its menu button leads to the top menu.
+			Assert.True(again.Until(() => Engine() != null && Engine().hasStarted && Engine().actor.isStopUntilTouch, 120), again.Screen);
+			again.Send("GameMain", "G_ExitButton");
+			again.Send("LeftButton", "OnClick");
+			Assert.True(again.UntilScreen("TopMenu/Counter/crystal: label \"7\""), again.Screen);
+			Assert.Contains("Pocket/Wing1/Enabled", again.Screen);
+			Assert.DoesNotContain("Pocket/Wing3/Enabled", again.Screen);
+		}
+	}
+
+	[Fact]
+	public void InMaintenanceThePopupShowsAndItsInfoButtonLeadsToSplash()
+	{
+		using (Game game = new Game())
+		{
+			Game.Server.Maintenance = true;
+			try
+			{
+				PlayerPrefs.SetInt("termsCheck", 1);
+				game.Load("Start");
+				Assert.True(game.UntilScreen("ただいまメンテナンス中です"), game.Screen);
+				Assert.False(Said(game, "user_regist"));
+				game.Run(1);
+				game.Send("LeftButton", "OnClick");
+				Assert.True(game.Until(() => EngineHost.CurrentScene == "Splash"), game.Screen);
+				Assert.True(Said(game, "[url] " + DataManager.URL_MaintenanceInfo));
+			}
+			finally { Game.Server.Maintenance = false; }
+		}
+	}
+
+	[Fact]
+	public void ADayAfterTheTitleWasLastSeenTheTopMenuSendsThePlayerBackToIt()
+	{
+		using (Game game = new Game())
+		{
+			PlayerPrefs.SetInt("termsCheck", 1);
+			game.Load("Start");
+			Assert.True(game.Until(() => Said(game, "Response[account_check]")), game.Log.ToString());
+			// The title was last seen yesterday before 04:00.
+			typeof(SystemSaveData).GetField("SuccessRequestDate", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+				.SetValue(DataManager.GetDataManager().systemSaveData, DateTime.Now.AddDays(-1).ToString("yyyyMMdd") + "03");
+			game.Load("TopMenu");
+			Assert.True(game.UntilScreen("１日が経過しました"), game.Screen);
+			game.Run(1);
+			game.Send("RightButton", "OnClick");
+			Assert.True(game.Until(() => EngineHost.CurrentScene == "Title"), game.Screen);
+			Assert.False(DataManager.GetDataManager().systemSaveData.isForceGoTitle());
+		}
+	}
+}
