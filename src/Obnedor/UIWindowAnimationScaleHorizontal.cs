@@ -7,7 +7,7 @@ namespace Obnedor {
     /// </summary>
     public class UIWindowAnimationScaleHorizontal : WindowAnimationBase {
         private const float animationTime = 0.25f;
-        private static Vector3 StartScale = new Vector3(0.01f, 1.0f, 1.0f);
+        protected virtual Vector3 StartScale { get { return new Vector3(0.01f, 1.0f, 1.0f); } }
 
         private const UITweener.Method tweenMethod = UITweener.Method.EaseInOut;
 
