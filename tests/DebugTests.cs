@@ -9,9 +9,9 @@ public class DebugTests
 	static DataManager Data { get { return DataManager.GetDataManager(); } }
 
 	/// <summary>A new player who accepted the terms and was registered by the title, then on the given debug screen.</summary>
-	static Game Registered(string scene)
+	static Game Registered(string scene, string data = null)
 	{
-		Game game = new Game();
+		Game game = new Game(data);
 		game.Load("Start");
 		Assert.True(game.UntilScreen("TermsCheckPopup(Clone)/AgreeButton"), game.Screen);
 		game.Send("AgreeButton", "OnClick");
@@ -50,7 +50,6 @@ public class DebugTests
 	{
 		using (Game game = Registered("DebugMode"))
 		{
-			game.PlaceChapter1();
 			game.Send("ChapterPopupList", "Select", "cp1");
 			game.Send("ChapterSetButton", "OnClick");
 			game.Send("ScenarioPopupList", "Select", "103");
@@ -71,6 +70,8 @@ public class DebugTests
 			Assert.Equal(500, Data.limiterItems.FreeCrystalNum);
 			game.Send("ToTopMenuButton", "OnClick");
 			Assert.True(game.UntilScreen("TopMenu/Counter/crystal: label \"500\""), game.Screen);
+			game.Load("CrystalRoom");
+			Assert.True(game.UntilScreen("CrystalNum/UISprite: sprite num_5"), game.Screen);
 		}
 	}
 
@@ -99,6 +100,8 @@ public class DebugTests
 			game.Send("UsePocketWingButton", "OnClick");
 			game.Run(0.5f);
 			Assert.Contains("Pocket Fether : " + (wings - 1), game.Screen);
+			game.Send("IndicatorButton", "OnClick");
+			Assert.Contains("Indicator/IndicatorLoop(Clone)", game.Screen);
 			game.Send("Popup2Button", "OnClick");
 			Assert.True(game.UntilScreen("ポップアップ表示テスト"));
 			Assert.Contains("いいえ", game.Screen);
@@ -108,20 +111,28 @@ public class DebugTests
 		}
 	}
 
+	/// <summary>Taps the top menu's start once the menu takes taps (its start-up checks end by reading the episode flowcharts).</summary>
+	static void StartStory(Game game, int menuVisit)
+	{
+		Assert.True(game.Until(() => game.Log.ToString().Split("chapterEV_flow2").Length > menuVisit));
+		game.Run(1);
+		game.Send("GameStart", "OnClick");
+	}
+
 	[Fact]
 	public void WipingTheDownloadedDataMakesTheNextStoryDownloadAgain()
 	{
-		using (Game game = Registered("DebugMode"))
+		using (Game game = Registered("TopMenu"))
 		{
-			game.PlaceChapter1();
-			game.Send("DeleteUserDataButton", "OnClick");
-			Assert.Empty(Directory.GetFiles(ScenarioEngine.ResourceManager.AssetBundleRootPath, "*", SearchOption.AllDirectories));
-			Assert.Equal("0.0.0", ApplicationInfo.ResourceVersion);
-			game.Send("ToTopMenuButton", "OnClick");
-			// The menu takes taps once its start-up checks (the last reads the episode flowcharts) are done.
-			Assert.True(game.Until(() => game.Log.ToString().Contains("chapterEV_flow2")));
+			StartStory(game, 1);
+			Assert.True(game.UntilScreen("scene: GameMain"), game.Screen);
+			Assert.True(BackDL.hasChapter(1));
+			game.Load("DebugMode");
 			game.Run(1);
-			game.Send("GameStart", "OnClick");
+			game.Send("DeleteUserDataButton", "OnClick");
+			Assert.False(BackDL.hasChapter(1));
+			game.Send("ToTopMenuButton", "OnClick");
+			StartStory(game, 2);
 			Assert.True(game.UntilScreen("scene: DataDL"), game.Screen);
 		}
 	}
@@ -191,16 +202,33 @@ public class DebugTests
 	}
 
 	[Fact]
-	public void FlowchartFlagScreenSetsFlagsChapterClearAndEpisodeFlag()
+	public void FlagsSetOnTheFlowchartFlagScreenShowInTheFlowchart()
 	{
 		using (Game game = Registered("DebugModeFlowJump"))
 		{
-			Type(game, "SetFlagName", "F001");
+			Type(game, "SetFlagName", "pass_cp1-102");
 			game.Send("SetFlagButton", "OnClick");
-			Assert.Equal("1", Data.gameRootData.Flags["F001"]);
-			Type(game, "ClearFlagName", "F001");
+			game.Load("ChapterJump");
+			// The chapter buttons take taps once they have slid in.
+			Assert.True(game.Until(() => GameObject.Find("MoveRoot") != null && GameObject.Find("MoveRoot").transform.localPosition.x == 0));
+			game.Run(0.5f);
+			game.Send("Chapter1", "OnClick");
+			Assert.True(game.UntilScreen("Title: label \"黄色い道\""), game.Screen);
+			Assert.Contains("Title: label \"？？？\"", game.Screen);
+			game.Load("DebugModeFlowJump");
+			game.Run(1);
+			Type(game, "ClearFlagName", "pass_cp1-102");
 			game.Send("ClearFlagButton", "OnClick");
-			Assert.False(Data.gameRootData.Flags.ContainsKey("F001"));
+			Assert.False(Data.gameRootData.Flags.ContainsKey("pass_cp1-102"));
+		}
+	}
+
+	[Fact]
+	public void FlowchartFlagScreenSetsTopChapterClearEpisodeFlagAndSaveDataVersion()
+	{
+		string data = Game.NewDataFolder();
+		using (Game game = Registered("DebugModeFlowJump", data))
+		{
 			Type(game, "ChangeChapter", "3");
 			Type(game, "ChangeParagraph", "2");
 			game.Send("ChangeChapterButton", "OnClick");
@@ -211,6 +239,15 @@ public class DebugTests
 			game.Send("EPFlgButton", "OnClick");
 			Assert.True(game.UntilScreen("開放済"));
 			Assert.True(Data.limiterItems.OpenAllEpisode);
+			game.Send("SaveDataVerButton", "OnClick");
 		}
+		// The save now carries version 1, so the next start upgrades it again.
+		using (Game again = new Game(data))
+		{
+			again.Load("Start");
+			Assert.True(again.UntilScreen("scene: Title"));
+			Assert.Contains("ConvertSaveDataVersions 1", again.Log.ToString());
+		}
+		Directory.Delete(data, true);
 	}
 }

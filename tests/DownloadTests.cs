@@ -35,7 +35,9 @@ public class DownloadTests
 		using (Game game = new Game())
 		{
 			Register(game);
-			game.Send("Title", "TopMenu");
+			game.Load("TopMenu");
+			game.Run(5);
+			game.Send("GameStart", "OnClick");
 			Assert.True(game.UntilScreen("DataDL/NowLoadingPopup/Bar: sprite loading_bar"), game.Screen);
 			Assert.True(game.UntilScreen("BackGround/UITexture: texture bg01"), game.Screen);
 			Assert.Equal("GameMain", EngineHost.CurrentScene);

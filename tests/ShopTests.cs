@@ -11,9 +11,9 @@ public class ShopTests
 	static LimiterItems Items { get { return Data.limiterItems; } }
 
 	// A new player: terms accepted, registered, on the title.
-	static Game NewPlayer()
+	static Game NewPlayer(string data = null)
 	{
-		Game game = new Game();
+		Game game = new Game(data);
 		game.PlaceChapter1();
 		game.Load("Start");
 		Assert.True(game.UntilScreen("AgreeButton"), game.Screen);
@@ -45,6 +45,21 @@ public class ShopTests
 	{
 		Assert.True(game.Until(() => { game.Send(button, "OnClick"); return game.Screen.Contains(expect); }), game.Screen);
 	}
+
+	// A popup's button: one tap.
+	static void Press(Game game, string button, string expect)
+	{
+		game.Send(button, "OnClick");
+		Assert.True(game.UntilScreen(expect), game.Screen);
+	}
+
+	static void Ok(Game game)
+	{
+		game.Send("LeftButton", "OnClick");
+		Assert.True(game.Until(() => !game.Screen.Contains("TwoButtonPopup")));
+	}
+
+	static bool GateOpen { get { return PastHeader && Object.FindObjectsOfType(typeof(UseWingOperation)).Length == 0; } }
 
 	// main_status on entering the room, with its counts applied.
 	static void MyRoom(Game game)
@@ -98,8 +113,7 @@ public class ShopTests
 			foreach (string item in new[] { "WingItem2", "WingItem4" })
 			{
 				Tap(game, item, "購入手続きが\\nキャンセルされました");
-				game.Send("LeftButton", "OnClick");
-				Assert.True(game.Until(() => !game.Screen.Contains("TwoButtonPopup")));
+				Ok(game);
 			}
 			Assert.Equal(0, Items.StockWingNum);
 			Assert.False(Items.FreeWing);
@@ -130,7 +144,7 @@ public class ShopTests
 		{
 			game.Load("TopMenu");
 			Tap(game, "Option", "OptionRestoreButton");
-			Tap(game, "OptionRestoreButton", "お渡ししていない\\nアイテムはありません。");
+			Press(game, "OptionRestoreButton", "お渡ししていない\\nアイテムはありません。");
 		}
 	}
 
@@ -142,9 +156,9 @@ public class ShopTests
 			ToChapterHeader(game);
 			Assert.True(game.UntilScreen("PocketNum: label \"4⇒[FF0000]3[FFFFFF]\""), game.Screen);
 			Assert.False(PastHeader);
-			game.Send("UseWingButton", "OnClick");
-			Tap(game, "CompleteUseWingButton", "黄色い道");
-			Assert.True(PastHeader);
+			Press(game, "UseWingButton", "CompleteUseWingPopup(Clone)/PocketNum: label \"3枚\"");
+			game.Send("CompleteUseWingButton", "OnClick");
+			Assert.True(game.Until(() => GateOpen));
 			MyRoom(game);
 			Assert.Equal(3, (int)Get(game, "Pocket"));
 			Assert.Equal(3, Items.WingNum);
@@ -163,7 +177,7 @@ public class ShopTests
 			Tap(game, "WingAutoButton", "NoticeOFF: label");
 			Assert.True(Data.systemSaveData.AutoUseWing);
 			ToChapterHeader(game);
-			Assert.True(game.Until(() => PastHeader), game.Screen);
+			Assert.True(game.Until(() => GateOpen), game.Screen);
 			Assert.Equal(0, Items.WingNum);
 			Assert.Equal(2, Items.StockWingNum);
 			MyRoom(game);
@@ -182,8 +196,9 @@ public class ShopTests
 			MyRoom(game);
 			ToChapterHeader(game);
 			Assert.True(game.UntilScreen("UseStockWingPopup(Clone)/StockNum: label \"1⇒[FF0000]0"), game.Screen);
-			game.Send("UseStockWingButton", "OnClick");
-			Tap(game, "CompleteUseStockWingButton", "黄色い道");
+			Press(game, "UseStockWingButton", "CompleteUseStockWingPopup(Clone)/StockNum: label \"0枚\"");
+			game.Send("CompleteUseStockWingButton", "OnClick");
+			Assert.True(game.Until(() => GateOpen));
 			MyRoom(game);
 			Assert.Equal(0, (int)Get(game, "Stock"));
 		}
@@ -197,8 +212,9 @@ public class ShopTests
 			Set(game, "Pocket", 0);
 			MyRoom(game);
 			ToChapterHeader(game);
-			Tap(game, "BuyOneWingButton", "購入手続きが\\nキャンセルされました");
-			game.Send("LeftButton", "OnClick");
+			Assert.True(game.UntilScreen("BuyOneWingButton"), game.Screen);
+			Press(game, "BuyOneWingButton", "購入手続きが\\nキャンセルされました");
+			Ok(game);
 			Assert.True(game.UntilScreen("BuyWingPopup(Clone)/BuyOneWingButton"), game.Screen);
 			Assert.False(PastHeader);
 			Assert.Equal(0, (int)Get(game, "Stock"));
@@ -208,15 +224,22 @@ public class ShopTests
 	[Fact]
 	public void CrystalUnlockSpendsFreeCrystalsBeforePaidAndTheServerAgrees()
 	{
-		using (Game game = NewPlayer())
+		string data = Game.NewDataFolder();
+		using (Game first = NewPlayer(data))
 		{
-			Set(game, "FreeCrystal", 3);
-			Set(game, "PaidCrystal", 10);
+			Set(first, "FreeCrystal", 3);
+			Set(first, "PaidCrystal", 10);
+		}
+		// A later start: the save data is at its current version, which keeps paid and free crystals apart.
+		using (Game game = new Game(data))
+		{
+			game.Load("Start");
+			Assert.True(game.UntilScreen("scene: Title"));
 			MyRoom(game);
 			Assert.Contains("CrystalNum: label \"13\"", game.Screen);
 			game.Load("CrystalRoom");
 			Tap(game, "Bonus6", "必要クリスタル数：10");
-			game.Send("LeftButton", "OnClick");
+			Ok(game);
 			Assert.True(game.UntilScreen("Bonus6/Opened"), game.Screen);
 			Assert.True(Items.ReadBack);
 			Assert.Equal(0, Items.FreeCrystalNum);
@@ -235,9 +258,9 @@ public class ShopTests
 		{
 			game.Load("CrystalRoom");
 			Tap(game, "Bonus8", "本編のクリアが必要です");
-			game.Send("LeftButton", "OnClick");
-			Tap(game, "Bonus1", "クリスタルが足りません");
-			game.Send("LeftButton", "OnClick");
+			Ok(game);
+			Press(game, "Bonus1", "クリスタルが足りません");
+			Ok(game);
 			Assert.True(game.UntilScreen("scene: Shop"));
 			Assert.False(Items.isOpenSaveSlot(0));
 		}
