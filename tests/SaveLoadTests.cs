@@ -18,9 +18,14 @@ public class SaveLoadTests
 			EscapeClick e = go.GetComponentInChildren<EscapeClick>();
 			System.Console.WriteLine("esc " + (e != null) + " " + e.enableOnShowPopup + " " + (e.escapeCloseMessage != null));
 			EngineHost.Back();
+			EngineHost.Frame();
+			System.Console.WriteLine("key " + Input.GetKeyDown(KeyCode.Escape) + " active " + CommonManager.GetInstance().popupRoot.GetComponent<Obnedor.PopupRoot>().isPopupActive() + " opt " + Obnedor.OptionPopup.isShowOption());
+			go.GetComponent<Obnedor.UIWindow>().onCloseFinish += (g) => System.Console.WriteLine("closed!");
+			go.GetComponent<Obnedor.UIWindow>().onPrepareClose += (g) => System.Console.WriteLine("closing!");
+			typeof(EscapeClick).GetMethod("Escape", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(e, null);
 			game.Run(1);
 			System.Console.WriteLine(game.Screen);
-			System.Console.WriteLine(game.Log.ToString().Split('\n').Where(l => l.Contains("xception") || l.Contains("close")).Aggregate("", (a, b) => a + b + "\n"));
+			System.Console.WriteLine(game.Log.ToString().Split('\n').Where(l => true).Aggregate("", (a, b) => a + b + "\n"));
 		}
 	}
 }
