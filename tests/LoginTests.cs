@@ -84,6 +84,29 @@ public class LoginTests
 	}
 
 	[Fact]
+	public void WithTheServerGoneTheNetworkErrorPopupLeadsBackToSplash()
+	{
+		using (Game game = new Game())
+		{
+			PlayerPrefs.SetInt("termsCheck", 1);
+			game.Load("Start");
+			Assert.True(game.Until(() => Said(game, "Response[account_check]")), game.Log.ToString());
+			game.Load("TopMenu");
+			Assert.True(game.Until(() => Said(game, "chapterEV_flow2")));
+			game.Run(1);
+			System.Net.Sockets.TcpListener closed = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+			closed.Start();
+			MFRequest.BaseURL = "http://127.0.0.1:" + ((System.Net.IPEndPoint)closed.LocalEndpoint).Port;
+			closed.Stop();
+			game.Send("Shop", "OnClick");
+			Assert.True(game.UntilScreen("通信エラーが発生しました"), game.Screen);
+			game.Run(1);
+			game.Send("LeftButton", "OnClick");
+			Assert.True(game.Until(() => EngineHost.CurrentScene == "Splash"), game.Screen);
+		}
+	}
+
+	[Fact]
 	public void ADayAfterTheTitleWasLastSeenTheTopMenuSendsThePlayerBackToIt()
 	{
 		using (Game game = new Game())
