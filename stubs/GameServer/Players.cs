@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
+using System.Text.Json;
 using System.Text.Json.Nodes;
 
 namespace GameServer
@@ -118,6 +119,38 @@ namespace GameServer
 			if (p.MailId != null) mails[p.MailId].Player = null;
 			m.Player = p;
 			p.MailId = mailId;
+		}
+
+		/// <summary>The players, their devices and the mail IDs, with players written by their index.</summary>
+		class State
+		{
+			public List<Player> Players;
+			public Dictionary<string, int> Devices = new Dictionary<string, int>();
+			public Dictionary<string, string> MailPass = new Dictionary<string, string>();
+			public Dictionary<string, int> MailPlayer = new Dictionary<string, int>();
+		}
+
+		static readonly JsonSerializerOptions StateOptions = new JsonSerializerOptions { IncludeFields = true };
+
+		public string Save()
+		{
+			State st = new State { Players = players };
+			foreach (KeyValuePair<string, Player> d in devices) st.Devices[d.Key] = players.IndexOf(d.Value);
+			foreach (KeyValuePair<string, Mail> m in mails)
+			{
+				st.MailPass[m.Key] = m.Value.Pass;
+				st.MailPlayer[m.Key] = players.IndexOf(m.Value.Player);
+			}
+			return JsonSerializer.Serialize(st, StateOptions);
+		}
+
+		public void Load(string json)
+		{
+			State st = JsonSerializer.Deserialize<State>(json, StateOptions);
+			players.AddRange(st.Players);
+			foreach (KeyValuePair<string, int> d in st.Devices) devices[d.Key] = players[d.Value];
+			foreach (KeyValuePair<string, string> m in st.MailPass)
+				mails[m.Key] = new Mail { Pass = m.Value, Player = st.MailPlayer[m.Key] < 0 ? null : players[st.MailPlayer[m.Key]] };
 		}
 
 		int Rank(Player p)

@@ -27,6 +27,7 @@ namespace GameServer
 
 		readonly HttpListener listener = new HttpListener();
 		readonly Game game;
+		string stateFile;
 		readonly ResourceFiles resources;
 
 		Server(string folder)
@@ -36,12 +37,15 @@ namespace GameServer
 			game.Resources = resources;
 		}
 
-		/// <summary>Port 0 takes a free port.</summary>
-		public static Server Start(int port)
+		/// <summary>Port 0 takes a free port. With a state file, the players outlive the server: read at the
+		/// start, written after each request.</summary>
+		public static Server Start(int port, string stateFile = null)
 		{
 			for (int tries = 0; ; tries++)
 			{
 				Server s = new Server(Path.Combine(AppContext.BaseDirectory, "GameServer"));
+				s.stateFile = stateFile;
+				if (stateFile != null && File.Exists(stateFile)) s.game.Load(File.ReadAllText(stateFile));
 				s.Port = port != 0 ? port : FreePort();
 				s.listener.Prefixes.Add(s.BaseUrl + "/");
 				try { s.listener.Start(); }
@@ -141,6 +145,7 @@ namespace GameServer
 					if (r.Message != null) reply["message"] = r.Message;
 					reply["app_version_result"] = "ok";
 				}
+				if (stateFile != null) File.WriteAllText(stateFile, game.Save());
 				// Serialized under the lock, since the data may hold the player's own collections.
 				return JsonSerializer.Serialize(reply, JsonOptions);
 			}

@@ -18,7 +18,8 @@ static class Program
             if (args[i] == "--data") data = args[i + 1];
             else if (args[i] == "--port") port = int.Parse(args[i + 1]);
         }
-        GameServer.Server server = port == 0 ? GameServer.Server.Start(0) : null;
+        // The server started here keeps its players in the data folder, so the next start finds this device.
+        GameServer.Server server = port == 0 ? GameServer.Server.Start(0, Path.Combine(data, "server.json")) : null;
         if (server != null) port = server.Port;
         EngineHost.Init(data);
         Obnedor.UniLib.UniLibSettings.GetInstance().ProductionURL = "http://127.0.0.1:" + port;
