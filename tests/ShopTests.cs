@@ -28,7 +28,7 @@ public class ShopTests
 	{
 		object state = typeof(GameServer.Server).GetField("game", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Game.Server);
 		IDictionary devices = (IDictionary)state.GetType().GetField("devices", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(state);
-		return devices[File.ReadAllText(Path.Combine(game.Data, "persistent", "framework_uuid.txt")).Trim()];
+		return devices[File.ReadAllText(Path.Combine(game.Data, "framework_uuid.txt")).Trim()];
 	}
 
 	static object Get(Game game, string field) { object p = ServerPlayer(game); return p.GetType().GetField(field).GetValue(p); }

@@ -1,9 +1,10 @@
 // Stand-in for the platform SDK's native class and Google Play billing (Java side), reached
-// through the Java bridge. Sign-in: a UUID made at first start and kept in a file under
-// persistentDataPath; the request headers carry it as X-Device-UUID. Billing answers unpaid,
-// always: the catalogue comes from Plugins/products.json, every purchase is cancelled, restore
-// finds nothing. The Google-account handover calls answer "cancelled". Answers reach the game
-// object named by the caller through UnityPlayer.UnitySendMessage, on the next frame.
+// through the Java bridge. Sign-in: a UUID made at first start and kept in a file beside
+// persistentDataPath (the SDK's own storage, which the game's cache wipe does not reach); the
+// request headers carry it as X-Device-UUID. Billing answers unpaid, always: the catalogue comes
+// from Plugins/products.json, every purchase is cancelled, restore finds nothing. The Google-account
+// handover calls answer "cancelled". Answers reach the game object named by the caller through
+// UnityPlayer.UnitySendMessage, on the next frame.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -32,7 +33,7 @@ namespace NativePlugins
 		protected MobaFrameworkForUnity(string hostname)
 		{
 			baseHostpath = hostname != null && hostname.EndsWith("/server.php") ? hostname.Substring(0, hostname.Length - "/server.php".Length) : hostname;
-			uuidFile = Path.Combine(Application.persistentDataPath, "framework_uuid.txt");
+			uuidFile = Path.Combine(Path.GetDirectoryName(Application.persistentDataPath), "framework_uuid.txt");
 			uuid = File.Exists(uuidFile) ? File.ReadAllText(uuidFile).Trim() : null;
 			if (string.IsNullOrEmpty(uuid)) ResetUUID();
 		}
