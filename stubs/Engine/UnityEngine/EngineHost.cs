@@ -212,6 +212,8 @@ namespace UnityEngine
                 else if (Is(c, "UISprite") && !string.IsNullOrEmpty(Read(c, "spriteName") as string))
                     what = "sprite " + Read(c, "spriteName") + ((float)Read(c, "fillAmount") < 1f ? " fill " + ((float)Read(c, "fillAmount")).ToString("0.00", System.Globalization.CultureInfo.InvariantCulture) : "");
                 else if (Is(c, "UITexture") && Read(c, "mainTexture") is Object) what = "texture " + ((Object)Read(c, "mainTexture")).name;
+                else if (Is(c, "UIPopupList") && Read(c, "items") is System.Collections.Generic.List<string>)
+                    what = "list \"" + Read(c, "value") + "\" of " + string.Join("|", (System.Collections.Generic.List<string>)Read(c, "items"));
                 else if (c is AudioSource && ((AudioSource)c).isPlaying && ((AudioSource)c).clip != null) what = "sound " + ((AudioSource)c).clip.name + (AudioListener.volume <= 0f ? " (muted)" : "");
                 if (what == null) continue;
                 string prefix = PathOf(g.transform) + ": label \"";
