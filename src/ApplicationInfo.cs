@@ -1,9 +1,13 @@
+using System.Collections.Generic;
+using System.IO;
 using UnityEngine;
 
 /// <summary>
 /// アプリとリソースのバージョン情報.
-/// The resource values are kept in PlayerPrefs, so they hold across starts; an unset one reads
-/// as "0.0.0" (versions) or "" (lists).
+/// The versions and the name of the resource file are kept in PlayerPrefs; the state of a
+/// download (its version, the files still to fetch, the chapter map) is kept in that file beside
+/// the downloaded data, so deleting the data ends a pending download too. An unset value reads as
+/// "0.0.0" (versions) or "" (the rest).
 /// </summary>
 public static class ApplicationInfo
 {
@@ -31,28 +35,31 @@ public static class ApplicationInfo
 		set { Set("ResourceManagingSystemVersion", value); }
 	}
 
+	/// <summary>
+	/// The file, under persistentDataPath, that holds the download state.
+	/// </summary>
+	public static string ResourceFiles
+	{
+		get { return Get("ResourceFiles", "resource_files"); }
+		set { Set("ResourceFiles", value); }
+	}
+
 	public static string LoadingResourceVersion
 	{
-		get { return Get("LoadingResourceVersion", string.Empty); }
-		set { Set("LoadingResourceVersion", value); }
+		get { return GetFromFile("LoadingResourceVersion"); }
+		set { SetToFile("LoadingResourceVersion", value); }
 	}
 
 	public static string LoadingResourceList
 	{
-		get { return Get("LoadingResourceList", string.Empty); }
-		set { Set("LoadingResourceList", value); }
+		get { return GetFromFile("LoadingResourceList"); }
+		set { SetToFile("LoadingResourceList", value); }
 	}
 
 	public static string ChapterResourceList
 	{
-		get { return Get("ChapterResourceList", string.Empty); }
-		set { Set("ChapterResourceList", value); }
-	}
-
-	public static string ResourceFiles
-	{
-		get { return Get("ResourceFiles", string.Empty); }
-		set { Set("ResourceFiles", value); }
+		get { return GetFromFile("ChapterResourceList"); }
+		set { SetToFile("ChapterResourceList", value); }
 	}
 
 	private static string Get(string key, string defaultValue)
@@ -64,5 +71,29 @@ public static class ApplicationInfo
 	{
 		PlayerPrefs.SetString(KeyHeader + key, value);
 		PlayerPrefs.Save();
+	}
+
+	private static string FilePath
+	{
+		get { return Path.Combine(Application.persistentDataPath, ResourceFiles); }
+	}
+
+	private static Dictionary<string, object> ReadFile()
+	{
+		Dictionary<string, object> values = File.Exists(FilePath) ? Obnedor.MiniJSON.Json.Deserialize(File.ReadAllText(FilePath)) as Dictionary<string, object> : null;
+		return values ?? new Dictionary<string, object>();
+	}
+
+	private static string GetFromFile(string key)
+	{
+		object value;
+		return ReadFile().TryGetValue(key, out value) && value != null ? value.ToString() : string.Empty;
+	}
+
+	private static void SetToFile(string key, string value)
+	{
+		Dictionary<string, object> values = ReadFile();
+		values[key] = value;
+		File.WriteAllText(FilePath, Obnedor.MiniJSON.Json.Serialize(values));
 	}
 }
