@@ -3,6 +3,7 @@ using System.Linq;
 using Obnedor;
 using UnityEngine;
 using Xunit;
+using static Game;
 
 public class DebugTests
 {
@@ -19,12 +20,6 @@ public class DebugTests
 		game.Load(scene);
 		game.Run(1);
 		return game;
-	}
-
-	static string Page()
-	{
-		ScenarioEngine.TextLayer text = ScenarioEngine.LayerManager.GetCurrentTextLayer<ScenarioEngine.TextLayer>();
-		return text == null ? "" : string.Concat(text.characters.Select(c => c.chara));
 	}
 
 	static void Type(Game game, string input, string text) { game.Send(input, "Insert", text); }

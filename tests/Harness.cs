@@ -24,6 +24,30 @@ public sealed class Game : IDisposable
 		Obnedor.UniLib.UniLibSettings.GetInstance().ProductionURL = Server.BaseUrl;
 	}
 
+	/// <summary>A registered player with chapter 1 on the device, at the title.</summary>
+	public static Game Registered(string data = null)
+	{
+		Game game = new Game(data);
+		game.PlaceChapter1();
+		PlayerPrefs.SetInt("termsCheck", 1);
+		game.Load("Start");
+		Xunit.Assert.True(game.Until(() => game.Log.ToString().Contains("Response[account_check]")), game.Log.ToString());
+		return game;
+	}
+
+	/// <summary>The story's current page, its glyphs joined.</summary>
+	public static string Page()
+	{
+		ScenarioEngine.TextLayer text = ScenarioEngine.LayerManager.GetCurrentTextLayer<ScenarioEngine.TextLayer>();
+		return text == null ? "" : string.Concat(System.Linq.Enumerable.Select(text.characters, c => c.chara));
+	}
+
+	public static ScenarioEngine.ScenarioEngine Engine()
+	{
+		UnityEngine.Object[] engines = UnityEngine.Object.FindObjectsOfType(typeof(ScenarioEngine.ScenarioEngine));
+		return engines.Length == 0 ? null : (ScenarioEngine.ScenarioEngine)engines[0];
+	}
+
 	public static string NewDataFolder() { return Path.Combine(Path.GetTempPath(), "obnedor-test-" + Guid.NewGuid().ToString("N")); }
 
 	/// <summary>Puts chapter 1's bundles on the device, where a finished download leaves them.</summary>

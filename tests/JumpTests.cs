@@ -3,6 +3,7 @@ using System.IO.Compression;
 using Obnedor;
 using UnityEngine;
 using Xunit;
+using static Game;
 
 public class JumpTests
 {
@@ -10,17 +11,6 @@ public class JumpTests
 	const string Extra = "{\"e1\":{\"title\":\"街のうわさ\",\"chapter\":9,\"paragraph\":1,\"filename\":\"cp1/cp1-103.txt\",\"page\":0,\"openCrystal\":5,\"episodeID\":3}}";
 
 	static DataManager Data { get { return DataManager.GetDataManager(); } }
-
-	/// <summary>A registered player with chapter 1 on the device, at the title.</summary>
-	static Game Start()
-	{
-		Game game = new Game();
-		game.PlaceChapter1();
-		PlayerPrefs.SetInt("termsCheck", 1);
-		game.Load("Start");
-		Assert.True(game.Until(() => game.Log.ToString().Contains("Response[account_check]")), game.Log.ToString());
-		return game;
-	}
 
 	/// <summary>Puts a flowchart on the device as a downloaded bundle.</summary>
 	static void PlaceFlow(Game game, string id, string json)
@@ -50,7 +40,7 @@ public class JumpTests
 	[Fact]
 	public void AfterReadingIntoChapterOneItsChapterIsOpenLaterOnesLockedAndItsFlowchartShowsThePointsRead()
 	{
-		using (Game game = Start())
+		using (Game game = Registered())
 		{
 			game.Load("GameMain");
 			ScenarioEngine.ScenarioEngine engine = null;
@@ -76,7 +66,7 @@ public class JumpTests
 	[Fact]
 	public void ChaptersUpToTheFurthestReadOpenAndTheRestStayLocked()
 	{
-		using (Game game = Start())
+		using (Game game = Registered())
 		{
 			Data.gameRootData.SetTopChapter(3, 1);
 			game.Load("ChapterJump");
@@ -90,7 +80,7 @@ public class JumpTests
 	[Fact]
 	public void AReadPointJumpsIntoTheStoryThereWithTheAutosaveRewrittenAndTheHistoryCleared()
 	{
-		using (Game game = Start())
+		using (Game game = Registered())
 		{
 			Read("cp1-101", "cp1-103");
 			Data.limiterItems.SetChapterStart();
@@ -108,7 +98,7 @@ public class JumpTests
 	[Fact]
 	public void AnUnreadPointAndALockedChapterJumpRefuse()
 	{
-		using (Game game = Start())
+		using (Game game = Registered())
 		{
 			Read("cp1-101");
 			OpenFlow(game, 1);
@@ -128,7 +118,7 @@ public class JumpTests
 	[Fact]
 	public void TheRightBranchNeedsTheStoryCleared()
 	{
-		using (Game game = Start())
+		using (Game game = Registered())
 		{
 			PlaceFlow(game, "1", "{\"chapter\":{\"0\":{\"left\":\"p101\",\"right\":\"p9\"}},\"p101\":{\"overlap\":0,\"chapter\":1,\"paragraph\":1,\"filename\":\"cp1/cp1-101.txt\",\"page\":0,\"title\":\"目覚め\",\"nontitle\":\"？\",\"flag\":{\"0\":\"pass_cp1-101\"}}," + Right + "}");
 			Data.limiterItems.SetChapterStart();
@@ -142,7 +132,7 @@ public class JumpTests
 	[Fact]
 	public void AnExtraEpisodeCostsCrystalsBeforeItsJump()
 	{
-		using (Game game = Start())
+		using (Game game = Registered())
 		{
 			PlaceFlow(game, "1", "{\"chapter\":{\"0\":{\"left\":\"p101\",\"right\":\"p9\"}},\"p101\":{\"overlap\":0,\"chapter\":1,\"paragraph\":1,\"filename\":\"cp1/cp1-101.txt\",\"page\":0,\"title\":\"目覚め\",\"nontitle\":\"？\",\"flag\":{\"0\":\"pass_cp1-101\"}}," + Right + "}");
 			PlaceFlow(game, "EV", Extra);
@@ -175,7 +165,7 @@ public class JumpTests
 	[Fact]
 	public void WithoutChapterJumpTheEpisodeListTellsSoAndItsCloseLeadsBack()
 	{
-		using (Game game = Start())
+		using (Game game = Registered())
 		{
 			game.Load("EpisodeJump");
 			Assert.True(game.UntilScreen("NoEpisodePopup(Clone)/CloseButton"), game.Screen);
@@ -187,7 +177,7 @@ public class JumpTests
 	[Fact]
 	public void TheParagraphListJumpsToAReadParagraphAndLocksTheRest()
 	{
-		using (Game game = Start())
+		using (Game game = Registered())
 		{
 			Data.gameRootData.SetTopChapter(1, 2);
 			Data.limiterItems.SetChapterStart();
@@ -208,7 +198,7 @@ public class JumpTests
 	[Fact]
 	public void TheTopMenuTellsOfAddedEpisodesOnce()
 	{
-		using (Game game = Start())
+		using (Game game = Registered())
 		{
 			PlaceFlow(game, "EV", Extra);
 			game.Load("TopMenu");
@@ -221,7 +211,7 @@ public class JumpTests
 	[Fact]
 	public void TheQuickMenuMovesToMyRoom()
 	{
-		using (Game game = Start())
+		using (Game game = Registered())
 		{
 			game.Load("GameMainMenu");
 			game.Run(3);
@@ -236,7 +226,7 @@ public class JumpTests
 	[Fact]
 	public void TheScenesNoCodeMovesIntoOpenAndReturn()
 	{
-		using (Game game = Start())
+		using (Game game = Registered())
 		{
 			string[][] scenes = {
 				new[] { "NewGame", "ReturnButton", "TopMenu" }, new[] { "LoadGame", "ReturnButton", "TopMenu" },

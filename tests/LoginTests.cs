@@ -3,16 +3,11 @@ using System.Collections;
 using Obnedor;
 using UnityEngine;
 using Xunit;
+using static Game;
 
 public class LoginTests
 {
 	static bool Said(Game game, string text) { return game.Log.ToString().Contains(text); }
-
-	static ScenarioEngine.ScenarioEngine Engine()
-	{
-		UnityEngine.Object[] engines = UnityEngine.Object.FindObjectsOfType(typeof(ScenarioEngine.ScenarioEngine));
-		return engines.Length == 0 ? null : (ScenarioEngine.ScenarioEngine)engines[0];
-	}
 
 	static IEnumerator Then(IEnumerator first, Action after) { yield return first; after(); }
 

@@ -5,35 +5,13 @@ using Obnedor;
 using ScenarioEngine;
 using UnityEngine;
 using Xunit;
+using static Game;
 
 public class SaveLoadTests
 {
 	static DataManager Data { get { return DataManager.GetDataManager(); } }
 
-	static ScenarioEngine.ScenarioEngine Engine()
-	{
-		Object[] engines = Object.FindObjectsOfType(typeof(ScenarioEngine.ScenarioEngine));
-		return engines.Length == 0 ? null : (ScenarioEngine.ScenarioEngine)engines[0];
-	}
-
-	static string Page()
-	{
-		TextLayer text = LayerManager.GetCurrentTextLayer<TextLayer>();
-		return text == null ? "" : string.Concat(text.characters.Select(c => c.chara));
-	}
-
 	static bool Waiting() { return Engine() != null && Engine().hasStarted && Engine().actor.isStopUntilTouch; }
-
-	/// <summary>A registered player with chapter 1 on the device, at the title.</summary>
-	static Game Registered(string data = null)
-	{
-		Game game = new Game(data);
-		game.PlaceChapter1();
-		PlayerPrefs.SetInt("termsCheck", 1);
-		game.Load("Start");
-		Assert.True(game.Until(() => game.Log.ToString().Contains("Response[account_check]")), game.Log.ToString());
-		return game;
-	}
 
 	/// <summary>Waits for a page that holds the text and stops for a touch.</summary>
 	static void PageShows(Game game, string text)

@@ -4,25 +4,14 @@ using System.Linq;
 using ScenarioEngine;
 using UnityEngine;
 using Xunit;
+using static Game;
 
 public class ScenarioTests
 {
-	static string Page()
-	{
-		TextLayer text = LayerManager.GetCurrentTextLayer<TextLayer>();
-		return text == null ? "" : string.Concat(text.characters.Select(c => c.chara));
-	}
-
 	static string Name()
 	{
 		TextLayer name = LayerManager.GetCurrentNameLayer<TextLayer>();
 		return name == null ? "" : string.Concat(name.characters.Select(c => c.chara));
-	}
-
-	static ScenarioEngine.ScenarioEngine Engine()
-	{
-		Object[] engines = Object.FindObjectsOfType(typeof(ScenarioEngine.ScenarioEngine));
-		return engines.Length == 0 ? null : (ScenarioEngine.ScenarioEngine)engines[0];
 	}
 
 	/// <summary>Waits for the page to stop for a touch, then taps.</summary>

@@ -4,6 +4,7 @@ using System.Reflection;
 using Obnedor;
 using UnityEngine;
 using Xunit;
+using static Game;
 
 public class ShopTests
 {
@@ -67,12 +68,6 @@ public class ShopTests
 		game.Load("MyRoom");
 		Assert.True(game.Until(() => !game.Screen.Contains("Indicator")));
 		game.Run(2);
-	}
-
-	static ScenarioEngine.ScenarioEngine Engine()
-	{
-		Object[] engines = Object.FindObjectsOfType(typeof(ScenarioEngine.ScenarioEngine));
-		return engines.Length == 0 ? null : (ScenarioEngine.ScenarioEngine)engines[0];
 	}
 
 	// Story from the start to the chapter header of the first choice's branch.
