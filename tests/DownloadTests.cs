@@ -87,6 +87,7 @@ public class DownloadTests
 			Assert.False(BackDL.hasChapter(1));
 			game.Send("Option", "OnClick");
 			Assert.True(game.UntilScreen("OptionReDLButton"), game.Screen);
+			game.Run(1);
 			game.Send("OptionReDLButton", "OnClick");
 			game.Send("LeftButton", "OnClick");
 			Assert.True(game.UntilScreen("ダウンロードが完了しました。"), game.Screen);

@@ -139,6 +139,7 @@ public class ShopTests
 		{
 			game.Load("TopMenu");
 			Tap(game, "Option", "OptionRestoreButton");
+			game.Run(1);
 			Press(game, "OptionRestoreButton", "お渡ししていない\\nアイテムはありません。");
 		}
 	}

@@ -243,6 +243,7 @@ public class SocialTests
 		{
 			game.Load("TopMenu");
 			Tap(game, "Option", "OptionPopup(Clone)");
+			game.Run(1);
 			Press(game, "OptionEmailButton", "OptionEmailButton");
 			Assert.True(game.Until(() => game.Log.ToString().Contains("support_usercode=" + Saved.UserID.ToString("D8"))), game.Log.ToString());
 		}

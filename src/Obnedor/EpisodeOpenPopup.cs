@@ -47,7 +47,7 @@ namespace Obnedor
 		void Update () {
 			// Turned off after the first back-key close so repeated presses while the close
 			// animation plays do not add another callback or close again.
-			if ( autoEscapeCheck && InputHelper.IsBackKey() )
+			if ( autoEscapeCheck && InputHelper.IsBackKey(false) )
 			{
 				this.OnCloseAndLeftButton();
 			}

@@ -48,7 +48,7 @@ namespace Obnedor
 		void Update () {
 			// The back key behaves like the right button, or like the left one when the right has
 			// no callback.
-			if ( this.checkEscape && InputHelper.IsBackKey() )
+			if ( this.checkEscape && InputHelper.IsBackKey(false) )
 			{
 				this.OnBackKey();
 			}

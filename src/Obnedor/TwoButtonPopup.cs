@@ -99,7 +99,7 @@ namespace Obnedor
 						// autoEscapeCheck is ignored while one is set.
 						if (OnUpdate != null)
 								OnUpdate (this);  // 直接 OnUpdate をいじりたくないので。。。
-						else if (autoEscapeCheck && InputHelper.IsBackKey ()) {
+						else if (autoEscapeCheck && InputHelper.IsBackKey (false)) {
 
 								bool yon = false;
 								bool itsuka = false;

@@ -1,5 +1,6 @@
 // Stand-in for the Unity player: sets the data folder, starts the game server stand-in, loads the start scene, runs the
-// frames and follows the commands read from standard input (send, back, wait, screen, scene, quit).
+// frames and follows the commands read from standard input (send, press, release, back, pause, resume, wait, screen,
+// scene, quit).
 using System;
 using System.Collections.Concurrent;
 using System.Globalization;
@@ -13,10 +14,12 @@ static class Program
     {
         string data = Path.Combine(Directory.GetCurrentDirectory(), "data");
         int port = 0;
-        for (int i = 0; i + 1 < args.Length; i += 2)
+        for (int i = 0; i < args.Length; i++)
         {
-            if (args[i] == "--data") data = args[i + 1];
-            else if (args[i] == "--port") port = int.Parse(args[i + 1]);
+            if (args[i] == "--data" && i + 1 < args.Length) data = args[++i];
+            else if (args[i] == "--port" && i + 1 < args.Length) port = int.Parse(args[++i]);
+            // The user has turned the storage permission off in the system settings.
+            else if (args[i] == "--deny-storage") CheckPermission.StorageDenied = true;
         }
         // The server started here keeps its players in the data folder, so the next start finds this device.
         GameServer.Server server = port == 0 ? GameServer.Server.Start(0, Path.Combine(data, "server.json")) : null;
@@ -51,7 +54,9 @@ static class Program
         string[] p = command.Split(new char[] { ' ' }, 4, StringSplitOptions.RemoveEmptyEntries);
         if (p.Length == 0) return;
         if (p[0] == "send" && p.Length >= 3) EngineHost.Send(p[1], p[2], p.Length > 3 ? p[3] : null);
+        else if ((p[0] == "press" || p[0] == "release") && p.Length == 2) EngineHost.Press(p[1], p[0] == "press");
         else if (p[0] == "back") EngineHost.Back();
+        else if (p[0] == "pause" || p[0] == "resume") EngineHost.Pause(p[0] == "pause");
         else if (p[0] == "wait" && p.Length == 2) EngineHost.Run(float.Parse(p[1], CultureInfo.InvariantCulture));
         else if (p[0] == "screen") EngineHost.Output.Write(EngineHost.DescribeScreen());
         else if (p[0] == "scene" && p.Length == 2) EngineHost.LoadScene(p[1]);

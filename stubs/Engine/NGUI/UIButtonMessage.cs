@@ -1,10 +1,10 @@
-// Stand-in for NGUI: UIButtonMessage. A click (the OnClick message) sends functionName to target,
-// or to its own object when no target is set, with the clicked object as argument.
+// Stand-in for NGUI: UIButtonMessage. A click (the OnClick message), a press or a release (OnPress(true/false)) sends
+// functionName to target, or to its own object when no target is set, with the clicked object as argument.
 using UnityEngine;
 
 public class UIButtonMessage : MonoBehaviour
 {
-	public enum Trigger { OnClick }
+	public enum Trigger { OnClick, OnPress, OnRelease }
 
 	public GameObject target;
 	public string functionName;
@@ -13,6 +13,11 @@ public class UIButtonMessage : MonoBehaviour
 	public void OnClick()
 	{
 		if (trigger == Trigger.OnClick) Send();
+	}
+
+	public void OnPress(bool isPressed)
+	{
+		if (trigger == (isPressed ? Trigger.OnPress : Trigger.OnRelease)) Send();
 	}
 
 	public void Send()

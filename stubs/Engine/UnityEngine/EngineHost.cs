@@ -143,13 +143,36 @@ namespace UnityEngine
 
         public static void Send(string objectName, string method, string arg)
         {
-            // "Name#2" is the second active object of that name (e.g. the second choice of a selection).
+            GameObject go = Tappable(objectName);
+            if (go != null) go.SendMessage(method, arg);
+        }
+
+        // A finger's press (true) or release (false): NGUI's OnPress message.
+        public static void Press(string objectName, bool pressed)
+        {
+            GameObject go = Tappable(objectName);
+            if (go != null) go.SendMessage("OnPress", pressed, SendMessageOptions.DontRequireReceiver);
+        }
+
+        // What a finger can touch: an active object on the screen whose collider, if it has one, is enabled.
+        static GameObject Tappable(string objectName)
+        {
+            // "Name#2" is the second such object of that name (e.g. the second choice of a selection).
             int hash = objectName.LastIndexOf('#'), n;
-            GameObject go = hash > 0 && int.TryParse(objectName.Substring(hash + 1), out n)
-                ? objects.FindAll(o => !o.destroyed && o.activeInHierarchy && o.name == objectName.Substring(0, hash)).ElementAtOrDefault(n - 1)
-                : GameObject.Find(objectName);
-            if (go == null) { Output.WriteLine("[send] no active object named " + objectName); return; }
-            go.SendMessage(method, arg);
+            if (!(hash > 0 && int.TryParse(objectName.Substring(hash + 1), out n))) { n = 1; hash = objectName.Length; }
+            List<GameObject> all = GameObject.FindAll(objectName.Substring(0, hash));
+            GameObject go = all.FindAll(g => !OffScreen(g)).ElementAtOrDefault(n - 1);
+            Collider collider = go == null ? null : go.GetComponent<Collider>();
+            string why = go == null ? (all.Count >= n ? "off the screen: " : "no active object named ") : collider != null && !collider.enabled ? "collider disabled: " : null;
+            if (why != null) Output.WriteLine("[send] " + why + objectName);
+            return why == null ? go : null;
+        }
+
+        // Unity's OnApplicationPause to every live object, as when the app goes to the background (true) and back (false).
+        public static void Pause(bool paused)
+        {
+            foreach (GameObject g in objects.ToArray())
+                if (!g.destroyed && g.activeInHierarchy) g.SendMessage("OnApplicationPause", paused, SendMessageOptions.DontRequireReceiver);
         }
 
         public static void Back() { Input.escapePending = true; }
@@ -182,11 +205,12 @@ namespace UnityEngine
             catch (Exception e) { Debug.LogException(e); }
         }
 
-        // The scene, open popups, then each active label, sprite, texture and playing sound (muted while the listener's volume is 0), prefixed with its object path.
+        // The scene, the clipboard's text, open popups, then each active label, sprite, texture and playing sound (muted while the listener's volume is 0), prefixed with its object path.
         public static string DescribeScreen()
         {
             StringBuilder sb = new StringBuilder();
             sb.Append("scene: ").Append(CurrentScene).Append('\n');
+            if (!string.IsNullOrEmpty(global::NGUITools.clipboard)) sb.Append("clipboard: ").Append(global::NGUITools.clipboard).Append('\n');
             foreach (GameObject g in objects.ToArray())
             {
                 if (g.destroyed || !g.activeInHierarchy) continue;
@@ -203,7 +227,7 @@ namespace UnityEngine
         static void Describe(GameObject g, StringBuilder sb)
         {
             // Off the screen (e.g. a pool of unused glyphs parked far away) is not shown.
-            if (!g.activeInHierarchy || Math.Abs(g.transform.position.x) >= 2000 || Math.Abs(g.transform.position.y) >= 2000) return;
+            if (!g.activeInHierarchy || OffScreen(g)) return;
             foreach (Component c in g.components)
             {
                 if (c is Behaviour && !((Behaviour)c).enabled) continue;
@@ -226,6 +250,8 @@ namespace UnityEngine
             }
             foreach (Transform t in g.transform.children.ToArray()) Describe(t.gameObject, sb);
         }
+
+        static bool OffScreen(GameObject g) { return Math.Abs(g.transform.position.x) >= 2000 || Math.Abs(g.transform.position.y) >= 2000; }
 
         static string LastLine(StringBuilder sb)
         {

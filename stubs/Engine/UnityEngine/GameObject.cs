@@ -74,8 +74,11 @@ namespace UnityEngine
         }
 
         // Find by name, or by path "a/b" ("/a/b" from a root); active objects only.
-        public static GameObject Find(string name)
+        public static GameObject Find(string name) { return FindAll(name).Find(g => true); }
+
+        internal static List<GameObject> FindAll(string name)
         {
+            List<GameObject> found = new List<GameObject>();
             bool rooted = name.StartsWith("/");
             string path = rooted ? name.Substring(1) : name;
             int slash = path.IndexOf('/');
@@ -83,11 +86,10 @@ namespace UnityEngine
             foreach (GameObject go in EngineHost.objects.ToArray())
             {
                 if (go.destroyed || go.name != first || !go.activeInHierarchy || (rooted && (object)go.trans.parentT != null)) continue;
-                if (slash < 0) return go;
-                Transform t = go.trans.Find(path.Substring(slash + 1));
-                if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
+                Transform t = slash < 0 ? go.trans : go.trans.Find(path.Substring(slash + 1));
+                if (t != null && t.gameObject.activeInHierarchy) found.Add(t.gameObject);
             }
-            return null;
+            return found;
         }
 
         internal void Attach(Component c) { c.go = this; components.Add(c); }

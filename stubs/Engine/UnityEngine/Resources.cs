@@ -4,14 +4,16 @@
 //   <path>: <Component> <Component> ...   the object at <path> ('.' = root, 'a/b' = child path, made as needed) and the
 //                                         components added to it, in order (a simple or namespace-qualified type name)
 //   <path>.<Component>.<member> = <value> sets a field or property of that component (root: '.<Component>.<member>');
-//                                         '<member>.<member>' reaches into a nested serializable field
+//                                         '<member>.<member>' reaches into a nested serializable field; a type named
+//                                         twice on an object's line makes two components, the second is '<Component>#2'
 //   <path>.active|tag|layer = <value>     the object's own state
 // Values: string (rest of the line), numbers, bool, enum names, Color "r,g,b[,a]", Vector2/3/4 "x,y[,z[,w]]",
 // arrays and lists "a|b|c", "@path" = that object of this description (or its component of the member's type),
-// "res:path" = Resources.Load(path). An .asset file names a ScriptableObject type on its root line instead.
+// "res:path" = Resources.Load(path), "null" = a reference left unset. An .asset file names a ScriptableObject type on
+// its root line instead.
 // Blank placeholders: a null serialized field (public or [SerializeField]) of type GameObject or a concrete Component,
-// declared by a described game class, gets a child named after the field carrying that component; arrays and lists
-// of objects get empty ones.
+// declared by a described game class and not set to null in the description, gets a child named after the field
+// carrying that component; arrays and lists of objects get empty ones.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -24,6 +26,8 @@ namespace UnityEngine
     public static class Resources
     {
         internal static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>();
+        // The fields that a description leaves unset ("= null"), by component: they get no placeholder.
+        static readonly System.Runtime.CompilerServices.ConditionalWeakTable<object, HashSet<string>> unset = new System.Runtime.CompilerServices.ConditionalWeakTable<object, HashSet<string>>();
         static readonly string[] extensions = { ".prefab", ".asset", ".txt", ".json", ".bytes", ".csv", ".xml", ".png", ".jpg", ".wav", ".ogg", ".mp3" };
 
         public static Object Load(string path) { return Load(path, typeof(Object)); }
@@ -106,6 +110,7 @@ namespace UnityEngine
                 {
                     if (st[0] == "=") { sets.Add(st); continue; }
                     GameObject g = Node(root, st[1], true);
+                    Dictionary<Type, int> seen = new Dictionary<Type, int>();
                     foreach (string typeName in st[2].Split(new char[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries))
                     {
                         Type t = FindType(typeName);
@@ -114,7 +119,11 @@ namespace UnityEngine
                             Debug.LogError("Unknown component '" + typeName + "' in " + rootName);
                             continue;
                         }
-                        described.Add(t == typeof(Transform) ? g.transform : g.GetComponent(t) ?? g.AddComponent(t));
+                        // A type named twice on one line is two components of that type.
+                        int n;
+                        seen[t] = n = seen.TryGetValue(t, out n) ? n + 1 : 0;
+                        List<Component> have = Of(g, t);
+                        described.Add(t == typeof(Transform) ? g.transform : n < have.Count ? have[n] : g.AddComponent(t));
                     }
                 }
                 foreach (string[] st in sets) Set(root, null, st[1], st[2], rootName);
@@ -140,6 +149,8 @@ namespace UnityEngine
             }
             return so;
         }
+
+        static List<Component> Of(GameObject g, Type t) { return g.components.FindAll(c => !c.destroyed && t.IsInstanceOfType(c)); }
 
         static GameObject Node(GameObject root, string path, bool create)
         {
@@ -186,8 +197,11 @@ namespace UnityEngine
                 }
                 for (int k = parts.Length - 1; k >= 1; k--)
                 {
-                    Type t = FindType(string.Join(".", parts, 0, k));
-                    Component c = t == null ? null : g.GetComponent(t);
+                    // "<Component>#2" is the second component of that type on the object.
+                    string typeName = string.Join(".", parts, 0, k);
+                    int hash = typeName.IndexOf('#'), nth = hash > 0 ? int.Parse(typeName.Substring(hash + 1)) : 1;
+                    Type t = FindType(hash > 0 ? typeName.Substring(0, hash) : typeName);
+                    Component c = t == null || Of(g, t).Count < nth ? null : Of(g, t)[nth - 1];
                     if (c != null) { SetPath(c, parts, k, value, root); return; }
                 }
                 throw new ArgumentException("no component for " + rest + " on " + path);
@@ -210,7 +224,12 @@ namespace UnityEngine
             if (f == null && p == null) throw new ArgumentException("no member " + parts[i]);
             Type type = f != null ? f.FieldType : p.PropertyType;
             object v;
-            if (i == parts.Length - 1) v = Convert(value, type, root);
+            if (i == parts.Length - 1 && value == "null" && !type.IsValueType && type != typeof(string))
+            {
+                v = null;
+                unset.GetOrCreateValue(target).Add(parts[i]);
+            }
+            else if (i == parts.Length - 1) v = Convert(value, type, root);
             else
             {
                 v = (f != null ? f.GetValue(target) : p.GetValue(target)) ?? Activator.CreateInstance(type, true);
@@ -268,7 +287,9 @@ namespace UnityEngine
             for (Type t = c.GetType(); t != null && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (!(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || f.IsDefined(typeof(NonSerializedAttribute), false) || f.GetValue(c) != null) continue;
+                    HashSet<string> left;
+                    if (!(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || f.IsDefined(typeof(NonSerializedAttribute), false) || f.GetValue(c) != null
+                        || (unset.TryGetValue(c, out left) && left.Contains(f.Name))) continue;
                     Type ft = f.FieldType;
                     Type elem = ft.IsArray ? ft.GetElementType() : ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) ? ft.GetGenericArguments()[0] : null;
                     if (ft == typeof(GameObject)) f.SetValue(c, Child(c, f.Name));

@@ -141,7 +141,8 @@ namespace UnityEngine
     public static class PlayerPrefs
     {
         static readonly Dictionary<string, object> values = new Dictionary<string, object>();
-        static string FilePath { get { return Path.Combine(Application.persistentDataPath, "PlayerPrefs.txt"); } }
+        // Beside persistentDataPath, not inside it, as on Android: deleting the game's files leaves them.
+        static string FilePath { get { return Path.Combine(Path.GetDirectoryName(Application.persistentDataPath), "PlayerPrefs.txt"); } }
 
         internal static void Load()
         {
