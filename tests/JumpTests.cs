@@ -163,13 +163,14 @@ public class JumpTests
 	}
 
 	[Fact]
-	public void WithoutChapterJumpTheEpisodeListTellsSoAndItsCloseLeadsBack()
+	public void WithoutChapterJumpTheEpisodeListTellsSoAndTheBackKeyLeadsBack()
 	{
 		using (Game game = Registered())
 		{
 			game.Load("EpisodeJump");
 			Assert.True(game.UntilScreen("NoEpisodePopup(Clone)/CloseButton"), game.Screen);
-			game.Send("CloseButton", "OnClick");
+			game.Run(1);
+			EngineHost.Back();
 			Assert.True(game.Until(() => EngineHost.CurrentScene == "ChapterJump"), game.Screen);
 		}
 	}

@@ -108,15 +108,20 @@ public class SaveLoadTests
 	}
 
 	[Fact]
-	public void HoldingReadTurnsThePagesAndSkipShowsItsState()
+	public void HoldingReadTurnsThePagesUntilReleasedAndSkipShowsItsState()
 	{
 		using (Game game = Registered())
 		{
 			game.Load("GameMain");
 			PageShows(game, "まぶしい光");
-			game.Send("GameMain", "ReadButtonOn");
+			EngineHost.Press("ReadButton", true);
+			Assert.True(game.Until(() => Page().Contains("やあ")), game.Screen);
+			EngineHost.Press("ReadButton", false);
+			game.Run(3);
+			Assert.True(Waiting() && Page().Contains("やあ"), Page());
+			EngineHost.Press("ReadButton", true);
 			Assert.True(game.Until(() => Object.FindObjectsOfType(typeof(OneColumnSelection)).Length == 2), game.Screen);
-			game.Send("GameMain", "ReadButtonOff");
+			EngineHost.Press("ReadButton", false);
 			game.Send("SkipButton", "OnClick");
 			Assert.True(Engine().actor.isForceTextSkip);
 			Assert.Contains("SkipButton/Label: label \"SKIP\\nON\"", game.Screen);
@@ -154,13 +159,13 @@ public class SaveLoadTests
 	}
 
 	[Fact]
-	public void ExitAsksFirstThenSavesAndGoesToTheTopMenu()
+	public void ExitAsksFirstTheBackKeyCancelsThenItSavesAndGoesToTheTopMenu()
 	{
 		using (Game game = Registered())
 		{
 			SecondPage(game);
 			Tap(game, "G_ExitButton");
-			Tap(game, "RightButton");
+			EngineHost.Back();
 			Assert.True(game.Until(() => !game.Screen.Contains("TwoButtonPopupLeft")));
 			Tap(game, "G_ExitButton");
 			Tap(game, "LeftButton");
