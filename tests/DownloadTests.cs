@@ -100,6 +100,23 @@ public class DownloadTests
 	}
 
 	[Fact]
+	public void AnUnreadableScriptLeadsGameMainToDataReDLWhichFetchesItAgain()
+	{
+		using (Game game = Game.Registered())
+		{
+			File.WriteAllText(Cached("Scenario/cp1/cp1-101.unity3d"), "not a bundle");
+			game.Load("GameMain");
+			Assert.True(game.UntilScreen("ゲームデータに\\n破損が見つかりました。"), game.Screen);
+			game.Run(1);
+			game.Send("LeftButton", "OnClick");
+			Assert.True(game.UntilScreen("ダウンロードが完了しました。"), game.Screen);
+			game.Run(1);
+			game.Send("LeftButton", "OnClick");
+			Assert.True(game.Until(() => Game.Page().Contains("まぶしい光")), game.Screen);
+		}
+	}
+
+	[Fact]
 	public void TheWaitScreenFinishesTheDownloadOfAllChaptersThenGoesToTopMenu()
 	{
 		using (Game game = new Game())

@@ -226,18 +226,24 @@ public class SaveLoadTests
 	}
 
 	[Fact]
-	public void DeleteEmptiesTheSlot()
+	public void ALongPressOnAUsedSlotDeletesItForGood()
 	{
-		using (Game game = Registered())
+		string data = Game.NewDataFolder();
+		using (Game game = Registered(data))
 		{
-			Data.continueData[0].copy(Data.autoSaveData);
+			Data.limiterItems.OpenSaveSlot(0);
 			Data.continueData[0].setSavePosition(1, 1, "cp1/cp1-101.txt", 2, "x", "2024/01/01 00:00", new System.Collections.Generic.Dictionary<string, string>());
-			DataDeletePopup popup = ObnedorTools.CreateFromResourcePrefabInParent<DataDeletePopup>("Prefabs/Popup/DataDeletePopup", CommonManager.GetInstance().popupRoot);
-			popup.setInfoText(1, "1-1 x");
+			game.Load("DataLoad");
+			Assert.True(game.UntilScreen("\\nx\"\n"), game.Screen);
+			game.Run(1);
+			EngineHost.Press("LoadSlot1", true);
+			EngineHost.Press("LoadSlot1", false);
 			Tap(game, "DeleteOKButton");
 			Assert.True(game.UntilScreen("DataDeleteCompletePopup(Clone)"), game.Screen);
-			Assert.False(Data.continueData[0].isInitialized());
+			Assert.True(game.UntilScreen("LoadSlot1/Label: label \"---\""), game.Screen);
 		}
+		using (Game again = Registered(data))
+			Assert.False(Data.continueData[0].isInitialized());
 	}
 
 	[Fact]

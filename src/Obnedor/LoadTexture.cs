@@ -150,19 +150,17 @@ namespace Obnedor
 						yield break;
 				}
 				
-				path = "file://" + path;
-				
 				string log = @"load texture file is : [";
 				if (textCallback != null) {
 						log = @"load text file is : [";
 				}
-				DeviceConsole.Log (log + path + @"]");
+				DeviceConsole.Log (log + "file://" + path + @"]");
 				
 				WWW ww = null;
 				// The WWW constructor can throw, for example on a bad path. The item then fails,
 				// and the queue moves on.
 				try {
-						ww = new WWW (path);
+						ww = new WWW ("file://" + path);
 				} catch (Exception e) {
 						Debug.Log (e.Message);
 						if (callback != null) {

@@ -64,6 +64,9 @@ public abstract class SceneBase : MonoBehaviour
     private void InitializeScene()
     {
         commonManager = CommonManager.GetInstance();
+        // A downloaded file that can't be read is reported to this scene's listeners, if it has any.
+        commonManager.GetOptionManager<LoadTexture>().SetTextListener(GetComponent<ScenarioEngine.LoadTextListener>());
+        commonManager.GetOptionManager<LoadTexture>().SetTextureListener(GetComponent<ScenarioEngine.LoadTextureListener>());
     }
 
     protected IEnumerator FadeIn()

@@ -106,22 +106,19 @@ namespace UnityEngine
     {
         readonly Dictionary<string, byte[]> entries = new Dictionary<string, byte[]>();
 
+        // Bytes that are not a bundle throw (InvalidDataException), as reading a damaged bundle does.
         internal static AssetBundle FromBytes(byte[] data)
         {
-            try
-            {
-                AssetBundle ab = new AssetBundle();
-                using (ZipArchive zip = new ZipArchive(new MemoryStream(data), ZipArchiveMode.Read))
-                    foreach (ZipArchiveEntry e in zip.Entries)
-                    {
-                        if (e.Name.Length == 0) continue;
-                        MemoryStream ms = new MemoryStream();
-                        using (Stream s = e.Open()) s.CopyTo(ms);
-                        ab.entries[e.FullName] = ms.ToArray();
-                    }
-                return ab;
-            }
-            catch (InvalidDataException) { return null; }
+            AssetBundle ab = new AssetBundle();
+            using (ZipArchive zip = new ZipArchive(new MemoryStream(data), ZipArchiveMode.Read))
+                foreach (ZipArchiveEntry e in zip.Entries)
+                {
+                    if (e.Name.Length == 0) continue;
+                    MemoryStream ms = new MemoryStream();
+                    using (Stream s = e.Open()) s.CopyTo(ms);
+                    ab.entries[e.FullName] = ms.ToArray();
+                }
+            return ab;
         }
 
         public string[] GetAllAssetNames() { return new List<string>(entries.Keys).ToArray(); }
