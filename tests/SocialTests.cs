@@ -197,23 +197,30 @@ public class SocialTests
 		}
 	}
 
+	static string NewMail() { return System.Guid.NewGuid().ToString("N").Substring(0, 8) + "@example.com"; }
+
+	static void RegisterMail(Game game, string mail)
+	{
+		Press(game, "HandOverMailButton", "HandOverPopup(Clone)");
+		Press(game, "MailIDRegistButton", "MailIDRegistPopup(Clone)");
+		game.Send("RegistMailInput", "Insert", mail);
+		game.Send("RegistPassInput", "Insert", "abc12345");
+		game.Send("RegistPassReInput", "Insert", "abc12345");
+		game.Send("MailIDRegistSendButton", "OnClick");
+		Assert.True(game.UntilScreen("登録内容の確認"), game.Screen);
+		game.Send("LeftButton", "OnClick");
+		Assert.True(game.UntilScreen("メールを送信しました"), game.Screen);
+	}
+
 	[Fact]
 	public void AMailIdIsRegisteredAndMovesThePlayer()
 	{
-		string mail = System.Guid.NewGuid().ToString("N").Substring(0, 8) + "@example.com";
+		string mail = NewMail();
 		int member;
 		using (Game old = NewPlayer())
 		{
 			member = Saved.UserID;
-			Press(old, "HandOverMailButton", "HandOverPopup(Clone)");
-			Press(old, "MailIDRegistButton", "MailIDRegistPopup(Clone)");
-			old.Send("RegistMailInput", "Insert", mail);
-			old.Send("RegistPassInput", "Insert", "abc12345");
-			old.Send("RegistPassReInput", "Insert", "abc12345");
-			old.Send("MailIDRegistSendButton", "OnClick");
-			Assert.True(old.UntilScreen("登録内容の確認"), old.Screen);
-			old.Send("LeftButton", "OnClick");
-			Assert.True(old.UntilScreen("メールを送信しました"), old.Screen);
+			RegisterMail(old, mail);
 		}
 		using (Game now = NewPlayer())
 		{
@@ -233,6 +240,24 @@ public class SocialTests
 			now.Send("MailIDHandoverStartButton", "OnClick");
 			Assert.True(now.UntilScreen("データの引き継ぎが\\n完了しました。"), now.Screen);
 			Assert.Equal(member, Saved.UserID);
+		}
+	}
+
+	[Fact]
+	public void AnIdRegisteredOverAnotherAsksToLinkThisPhonesDataToIt()
+	{
+		using (Game game = NewPlayer())
+		{
+			RegisterMail(game, NewMail());
+			// Back at the title, whose check finds the phone's data linked to that ID.
+			int checks = game.Log.ToString().Split("Response[account_check").Length;
+			game.Send("LeftButton", "OnClick");
+			Assert.True(game.Until(() => game.Log.ToString().Split("Response[account_check").Length > checks));
+			string mail = NewMail();
+			RegisterMail(game, mail);
+			Press(game, "LeftButton", "上書きで登録されています");
+			game.Send("PopupRoot/TwoButtonPopup(Clone)/LeftButton", "OnClick");
+			Assert.True(game.UntilScreen("ナイトメアID(" + mail + ")に登録しました"), game.Screen);
 		}
 	}
 

@@ -48,20 +48,29 @@ namespace GameServer
 				case "present_campaignlist":
 					return Ok(Keyed(campaigns.AsArray().Select(c => Data("enable_flg", Int(c["enable_flg"]), "campaign_image", (string)c["campaign_image"], "campaign_id", (string)c["campaign_id"]))));
 				case "account_check":
-					int linked = p != null && p.MailId != null ? 1 : 0;
-					return Ok(Data("mailid_regist", linked, "mailid_address", linked == 1 ? p.MailId : "", "gamedata_link", linked,
-						"socialid_link", linked, "socialid_link_enable", linked, "equal_flg", linked, "beforesetting", 0));
+					// The mail ID this device signed in with, the data linked to that ID, and the ID this device's data was
+					// linked to (the link may since have gone to other data).
+					string signedIn = SignedIn(uuid);
+					Player idData = signedIn == null ? null : mails[signedIn].Player;
+					bool social = p != null && p.MailId != null;
+					return Ok(Data("mailid_regist", signedIn != null ? 1 : 0, "mailid_address", signedIn ?? "", "gamedata_link", idData != null ? 1 : 0,
+						"socialid_link", social ? 1 : 0, "socialid_link_enable", Linked(p) ? 1 : 0,
+						"equal_flg", social && string.Equals(p.MailId, signedIn, StringComparison.OrdinalIgnoreCase) ? 1 : 0,
+						// This device's data was set up before the ID's data, so it is not a fresh start.
+						"beforesetting", p != null && idData != null && p.Member < idData.Member ? 1 : 0));
 				case "handover_regist":
 					return HandoverTo(uuid, HandoverOwner(form), null);
 				case "handover_mailregist":
 					if (mail != null && mail.Player != null && mail.Pass != Get(form, "handover_pass")) return new Reply("5144", null, "パスワードが違います。");
-					return HandoverTo(uuid, mail == null ? null : mail.Player, "5143");
+					return HandoverTo(uuid, mail == null ? null : mail.Player, "5143", Get(form, "handover_id"));
 				case "handover_autoregist":
-					return HandoverTo(uuid, mail == null ? null : mail.Player, "5143");
+					// No password: only the ID this device has signed in with.
+					bool own = string.Equals(SignedIn(uuid), Get(form, "handover_id"), StringComparison.OrdinalIgnoreCase);
+					return HandoverTo(uuid, mail == null || !own ? null : mail.Player, "5143");
 				case "handover_accountregist":
 					Player owner = HandoverOwner(form);
 					if (owner != null && mail == null) return new Reply("5143", null, "メールIDが見つかりません。");
-					if (owner != null && owner.MailId != null) return new Reply("5142", null, "引き継ぎ元にメールIDが登録されています。");
+					if (Linked(owner)) return new Reply("5142", null, "引き継ぎ元にメールIDが登録されています。");
 					if (owner != null) Link(Get(form, "handover_id"), owner);
 					return HandoverTo(uuid, owner, null);
 				case "account_addchange":
@@ -84,10 +93,12 @@ namespace GameServer
 					string id = Get(form, "handover_id");
 					if (mails.ContainsKey(id)) return Ok(Data("mailid_regist", 1));
 					mails[id] = new Mail { Pass = Get(form, "handover_pass") };
-					Link(id, p);
+					signIns[uuid] = id;
+					// Data linked to another ID stays so until the device asks to link it here (account_linkset).
+					if (!Linked(p)) Link(id, p);
 					return Ok(Data("mailid_regist", 0));
 				case "account_linkset":
-					if (!mails.ContainsKey(Get(form, "nmp_id"))) return Ok(Data("account_linkset", 1));
+					if (!string.Equals(SignedIn(uuid), Get(form, "nmp_id"), StringComparison.OrdinalIgnoreCase)) return Ok(Data("account_linkset", 1));
 					Link(Get(form, "nmp_id"), p);
 					return Ok(Data("account_linkset", 0));
 				case "shop_ispurchase":
@@ -124,12 +135,14 @@ namespace GameServer
 			return code.Length == 0 ? null : players.Find(x => x.HandoverCode == code);
 		}
 
-		/// <summary>Moves the player to this device and hands back its last posted save data.</summary>
-		Reply HandoverTo(string uuid, Player p, string notFound)
+		/// <summary>Moves the player to this device (signed in with the mail ID, if one is given) and hands back its last
+		/// posted save data.</summary>
+		Reply HandoverTo(string uuid, Player p, string notFound, string mailId = null)
 		{
 			if (p == null && notFound != null) return new Reply(notFound, null, "メールIDが見つかりません。");
 			if (p == null) return new Reply("4141", null, "引き継ぎコードが間違っています。");
 			MoveTo(p, uuid);
+			if (mailId != null) signIns[uuid] = mailId;
 			return Ok(UserData(p, true));
 		}
 
@@ -142,6 +155,8 @@ namespace GameServer
 			mails.Remove(oldId);
 			mails[newId] = m;
 			if (m.Player != null) m.Player.MailId = newId;
+			foreach (string device in signIns.Keys.ToList())
+				if (string.Equals(signIns[device], oldId, StringComparison.OrdinalIgnoreCase)) signIns[device] = newId;
 			return 0;
 		}
 

@@ -19,7 +19,9 @@ namespace GameServer
 		/// <summary>saveslot1..5, backlog, chapter_jump, all_episode: the UD keys of the unlocks held.</summary>
 		public HashSet<string> Unlocks = new HashSet<string>();
 		public Dictionary<string, int> Episodes = new Dictionary<string, int>();
-		public string InviteCode, HandoverCode, MailId;
+		public string InviteCode, HandoverCode;
+		/// <summary>The mail ID this data was last linked to; the link holds while that mail's Player is this one.</summary>
+		public string MailId;
 		/// <summary>The last savedata posted, still URL-escaped, as restore_savedata hands it back.</summary>
 		public string Savedata = "";
 		public int InvitedCount, KusanoneCount;
@@ -52,6 +54,8 @@ namespace GameServer
 		readonly List<Player> players = new List<Player>();
 		readonly Dictionary<string, Player> devices = new Dictionary<string, Player>();
 		readonly Dictionary<string, Mail> mails = new Dictionary<string, Mail>(StringComparer.OrdinalIgnoreCase);
+		/// <summary>The mail ID each device (UUID) has signed in with, whichever data it plays.</summary>
+		readonly Dictionary<string, string> signIns = new Dictionary<string, string>();
 		readonly Random random = new Random();
 
 		public Game(string dataFolder)
@@ -111,14 +115,25 @@ namespace GameServer
 			p.HandoverCode = null;
 		}
 
-		/// <summary>Keeps Mail.Player and Player.MailId pointing at each other.</summary>
+		/// <summary>Links the data to the mail ID. The mail's former data keeps its MailId, its link no longer held.</summary>
 		void Link(string mailId, Player p)
 		{
-			Mail m = mails[mailId];
-			if (m.Player != null) m.Player.MailId = null;
-			if (p.MailId != null) mails[p.MailId].Player = null;
-			m.Player = p;
+			if (Linked(p)) mails[p.MailId].Player = null;
+			mails[mailId].Player = p;
 			p.MailId = mailId;
+		}
+
+		bool Linked(Player p)
+		{
+			Mail m;
+			return p != null && p.MailId != null && mails.TryGetValue(p.MailId, out m) && m.Player == p;
+		}
+
+		/// <summary>The mail ID this device has signed in with, while that ID exists; else null.</summary>
+		string SignedIn(string uuid)
+		{
+			string id;
+			return signIns.TryGetValue(uuid, out id) && mails.ContainsKey(id) ? id : null;
 		}
 
 		/// <summary>The players, their devices and the mail IDs, with players written by their index.</summary>
@@ -128,13 +143,14 @@ namespace GameServer
 			public Dictionary<string, int> Devices = new Dictionary<string, int>();
 			public Dictionary<string, string> MailPass = new Dictionary<string, string>();
 			public Dictionary<string, int> MailPlayer = new Dictionary<string, int>();
+			public Dictionary<string, string> SignIns = new Dictionary<string, string>();
 		}
 
 		static readonly JsonSerializerOptions StateOptions = new JsonSerializerOptions { IncludeFields = true };
 
 		public string Save()
 		{
-			State st = new State { Players = players };
+			State st = new State { Players = players, SignIns = signIns };
 			foreach (KeyValuePair<string, Player> d in devices) st.Devices[d.Key] = players.IndexOf(d.Value);
 			foreach (KeyValuePair<string, Mail> m in mails)
 			{
@@ -149,6 +165,7 @@ namespace GameServer
 			State st = JsonSerializer.Deserialize<State>(json, StateOptions);
 			players.AddRange(st.Players);
 			foreach (KeyValuePair<string, int> d in st.Devices) devices[d.Key] = players[d.Value];
+			foreach (KeyValuePair<string, string> d in st.SignIns) signIns[d.Key] = d.Value;
 			foreach (KeyValuePair<string, string> m in st.MailPass)
 				mails[m.Key] = new Mail { Pass = m.Value, Player = st.MailPlayer[m.Key] < 0 ? null : players[st.MailPlayer[m.Key]] };
 		}
