@@ -256,6 +256,8 @@ namespace GameServer
 				if (p.Episodes.ContainsKey(ep) || p.Unlocks.Contains("all_episode")) return true;
 				if (!Spend(p, (int)rules["crystal_costs"]["episode"])) return false;
 				p.Episodes[ep] = 1;
+				// As the client holds it: an episode bought opens the extra-episode function for every episode.
+				p.Unlocks.Add("all_episode");
 				return true;
 			}
 			if (type.StartsWith("use_crystal_"))
