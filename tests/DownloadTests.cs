@@ -25,7 +25,9 @@ public class DownloadTests
 	{
 		Register(game);
 		game.Load("DataDL");
-		Assert.True(game.UntilScreen("scene: TopMenu"), game.Screen);
+		// The first visit to the top menu tells of the added episode.
+		Assert.True(game.UntilScreen("新しいエピソードが追加されました"), game.Screen);
+		game.Send("LeftButton", "OnClick");
 		game.Run(5);
 	}
 

@@ -200,11 +200,32 @@ public class JumpTests
 	{
 		using (Game game = Registered())
 		{
-			PlaceFlow(game, "EV", Extra);
 			game.Load("TopMenu");
 			Assert.True(game.UntilScreen("新しいエピソードが追加されました"), game.Screen);
 			game.Send("LeftButton", "OnClick");
-			Assert.True(game.Until(() => Data.systemSaveData.GetAddEPPopupCount() == 1));
+			// Chapter 1's right branch and the EV flowchart's entry.
+			Assert.True(game.Until(() => Data.systemSaveData.GetAddEPPopupCount() == 2));
+		}
+	}
+
+	[Fact]
+	public void TheEpisodeLinkInTheStoryLeadsIntoTheExtraEpisode()
+	{
+		using (Game game = Registered())
+		{
+			Data.gameRootData.Flags["_se_cp_1020"] = "1";
+			Data.limiterItems.SetAllEpisode();
+			Data.autoSaveData.setSavePosition(1, 2, "cp1/cp1-102.txt", 0, "", "2024/01/01 00:00", Data.autoSaveData.Flags);
+			game.Load("GameMain");
+			for (int i = 0; i < 2; i++)
+			{
+				Assert.True(game.Until(() => Engine() != null && Engine().hasStarted && Engine().actor.isStopUntilTouch), game.Screen);
+				game.Send("TouchPanel", "OnClick");
+			}
+			Assert.True(game.UntilScreen("EpisodePopup(Clone)/SubTitle: label \"[FF99D9]＜街のうわさ＞[-]\""), game.Screen);
+			game.Send("EpisodePopup(Clone)/LeftButton", "OnClick");
+			Assert.True(game.Until(() => Page().Contains("街にはこんなうわさがあるんだ")), game.Screen);
+			Assert.Equal("cp9/cp9-101.txt", ScenarioEngine.SaveData.autosave.script);
 		}
 	}
 

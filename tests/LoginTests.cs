@@ -89,6 +89,7 @@ public class LoginTests
 			game.Load("TopMenu");
 			Assert.True(game.Until(() => Said(game, "chapterEV_flow2")));
 			game.Run(1);
+			game.Send("PopupRoot/TwoButtonPopupLeft(Clone)/LeftButton", "OnClick");
 			System.Net.Sockets.TcpListener closed = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
 			closed.Start();
 			MFRequest.BaseURL = "http://127.0.0.1:" + ((System.Net.IPEndPoint)closed.LocalEndpoint).Port;

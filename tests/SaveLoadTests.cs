@@ -40,6 +40,8 @@ public class SaveLoadTests
 		game.Load("TopMenu");
 		FieldInfo ready = typeof(TopMenuManager).GetField("bButtonOK", BindingFlags.NonPublic | BindingFlags.Instance);
 		Assert.True(game.Until(() => (bool)ready.GetValue(Object.FindObjectsOfType(typeof(TopMenuManager)).FirstOrDefault())), game.Screen);
+		// The first visit tells of the added episode.
+		game.Send("PopupRoot/TwoButtonPopupLeft(Clone)/LeftButton", "OnClick");
 	}
 
 	/// <summary>Slot 1 opened as the crystal room does it, with free crystals the server's debug path gives.</summary>
