@@ -114,6 +114,10 @@ public class LoginTests
 			typeof(SystemSaveData).GetField("SuccessRequestDate", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
 				.SetValue(DataManager.GetDataManager().systemSaveData, DateTime.Now.AddDays(-1).ToString("yyyyMMdd") + "03");
 			game.Load("TopMenu");
+			// The first visit's added-episode notice comes first.
+			Assert.True(game.UntilScreen("新しいエピソードが追加されました"), game.Screen);
+			game.Run(1);
+			game.Send("LeftButton", "OnClick");
 			Assert.True(game.UntilScreen("１日が経過しました"), game.Screen);
 			game.Run(1);
 			game.Send("RightButton", "OnClick");
