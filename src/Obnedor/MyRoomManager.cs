@@ -95,7 +95,7 @@ namespace Obnedor
         // ユーザーガイド
         public void Guide1()
         {
-            ObnedorTools.CreateFromResourcePrefabInParent("Prefabs/Popup/UserGuidePopup", commonManager.popupRoot);
+            ObnedorTools.CreateFromResourcePrefabInParent<UserGuidePopup>("Prefabs/Popup/UserGuidePopup", commonManager.popupRoot).StartURL(DataManager.URL_UserGuideTop);
         }
 
         // Quickメニュー

@@ -56,7 +56,7 @@ namespace Obnedor
 		}
 		public void UserGuide ()
 		{
-			ObnedorTools.CreateFromResourcePrefabInParent("Prefabs/Popup/UserGuidePopup", commonManager.popupRoot);
+			ObnedorTools.CreateFromResourcePrefabInParent<UserGuidePopup>("Prefabs/Popup/UserGuidePopup", commonManager.popupRoot).StartURL(DataManager.URL_UserGuideTop);
 		}
 
 	}
