@@ -42,6 +42,35 @@ public class DataDeletePopup : MonoBehaviour {
 		this.window.Close();
 	}
 
+	/// <summary>
+	/// A long press on a used save slot (1-based) of the save or load screen opens this popup for
+	/// it; once the popup has gone and the slot is empty, onDeleted runs on that screen.
+	/// </summary>
+	public static void Open(MonoBehaviour screen, int iID, System.Action onDeleted)
+	{
+		DataManager dataManager = DataManager.GetDataManager();
+		ContinueData cd = dataManager.continueData[iID - 1];
+		if (!dataManager.canDoAfterTouch() || !cd.isInitialized())
+		{
+			return;
+		}
+		DataDeletePopup popup = ObnedorTools.CreateFromResourcePrefabInParent<DataDeletePopup>("Prefabs/Popup/DataDeletePopup", CommonManager.GetInstance().popupRoot);
+		popup.setInfoText(iID, cd.Chapter + "-" + cd.SubChapter + " " + cd.LastText);
+		screen.StartCoroutine(WhenDeleted(popup.gameObject, cd, onDeleted));
+	}
+
+	private static System.Collections.IEnumerator WhenDeleted(GameObject popup, ContinueData cd, System.Action onDeleted)
+	{
+		while (popup != null)
+		{
+			yield return null;
+		}
+		if (!cd.isInitialized())
+		{
+			onDeleted();
+		}
+	}
+
 	public void setInfoText(int iID, string text)
 	{
 		this.SlotIndex = iID;

@@ -98,31 +98,13 @@ namespace Obnedor
         }
 
         /// <summary>
-        /// A long press on a used slot offers to delete it; once the popup has gone, a deleted slot
-        /// shows empty.
+        /// A long press on a used slot offers to delete it; a deleted slot then shows empty.
         /// </summary>
         private void OnPressSlot(int id)
         {
-            ContinueData cd = dataManager.continueData[id - 1];
-            if (!dataManager.canDoAfterTouch() || !cd.isInitialized())
-            {
-                return;
-            }
-            GameObject obj = ObnedorTools.CreateFromResourcePrefabInParent("Prefabs/Popup/DataDeletePopup", commonManager.popupRoot);
-            obj.GetComponent<DataDeletePopup>().setInfoText(id, cd.Chapter + "-" + cd.SubChapter + " " + cd.LastText);
-            StartCoroutine(ShowDeleted(obj, id - 1));
-        }
-
-        private IEnumerator ShowDeleted(GameObject popup, int slot)
-        {
-            while (popup != null)
-            {
-                yield return null;
-            }
-            if (!dataManager.continueData[slot].isInitialized())
-            {
-                OpenedLabel[slot].text = "---";
-            }
+            DataDeletePopup.Open(this, id, () => {
+                OpenedLabel[id - 1].text = "---";
+            });
         }
         public void Slot1()
         {

@@ -160,7 +160,7 @@ namespace UnityEngine
             // "Name#2" is the second such object of that name (e.g. the second choice of a selection).
             int hash = objectName.LastIndexOf('#'), n;
             if (!(hash > 0 && int.TryParse(objectName.Substring(hash + 1), out n))) { n = 1; hash = objectName.Length; }
-            List<GameObject> all = GameObject.FindAll(objectName.Substring(0, hash));
+            List<GameObject> all = GameObject.FindAll(objectName.Substring(0, hash)).ToList();
             GameObject go = all.FindAll(g => !OffScreen(g)).ElementAtOrDefault(n - 1);
             Collider collider = go == null ? null : go.GetComponent<Collider>();
             string why = go == null ? (all.Count >= n ? "off the screen: " : "no active object named ") : collider != null && !collider.enabled ? "collider disabled: " : null;

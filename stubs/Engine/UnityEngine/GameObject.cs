@@ -74,11 +74,15 @@ namespace UnityEngine
         }
 
         // Find by name, or by path "a/b" ("/a/b" from a root); active objects only.
-        public static GameObject Find(string name) { return FindAll(name).Find(g => true); }
-
-        internal static List<GameObject> FindAll(string name)
+        public static GameObject Find(string name)
         {
-            List<GameObject> found = new List<GameObject>();
+            foreach (GameObject g in FindAll(name)) return g;
+            return null;
+        }
+
+        // Every match, in order, found as the caller walks them.
+        internal static IEnumerable<GameObject> FindAll(string name)
+        {
             bool rooted = name.StartsWith("/");
             string path = rooted ? name.Substring(1) : name;
             int slash = path.IndexOf('/');
@@ -87,9 +91,8 @@ namespace UnityEngine
             {
                 if (go.destroyed || go.name != first || !go.activeInHierarchy || (rooted && (object)go.trans.parentT != null)) continue;
                 Transform t = slash < 0 ? go.trans : go.trans.Find(path.Substring(slash + 1));
-                if (t != null && t.gameObject.activeInHierarchy) found.Add(t.gameObject);
+                if (t != null && t.gameObject.activeInHierarchy) yield return t.gameObject;
             }
-            return found;
         }
 
         internal void Attach(Component c) { c.go = this; components.Add(c); }

@@ -201,7 +201,8 @@ namespace UnityEngine
                     string typeName = string.Join(".", parts, 0, k);
                     int hash = typeName.IndexOf('#'), nth = hash > 0 ? int.Parse(typeName.Substring(hash + 1)) : 1;
                     Type t = FindType(hash > 0 ? typeName.Substring(0, hash) : typeName);
-                    Component c = t == null || Of(g, t).Count < nth ? null : Of(g, t)[nth - 1];
+                    List<Component> have = t == null ? null : Of(g, t);
+                    Component c = have == null || have.Count < nth ? null : have[nth - 1];
                     if (c != null) { SetPath(c, parts, k, value, root); return; }
                 }
                 throw new ArgumentException("no component for " + rest + " on " + path);
