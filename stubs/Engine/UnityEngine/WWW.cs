@@ -13,7 +13,10 @@ namespace UnityEngine
     public class WWW : IDisposable
     {
         static readonly HttpClient client = new HttpClient();
-        volatile bool done;
+        volatile bool finished;
+        readonly int frame = Time.frameCount;
+        // As in Unity, a request is done at the earliest on the frame after the one that made it.
+        bool done { get { return finished && Time.frameCount > frame; } }
         byte[] data;
         string err;
         AssetBundle bundle;
@@ -50,7 +53,7 @@ namespace UnityEngine
                     }
                 }
                 catch (Exception e) { err = e.InnerException != null ? e.InnerException.Message : e.Message; data = data ?? new byte[0]; }
-                done = true;
+                finished = true;
             });
         }
 
