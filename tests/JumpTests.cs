@@ -124,7 +124,10 @@ public class JumpTests
 			Data.limiterItems.SetChapterStart();
 			OpenFlow(game, 1);
 			Assert.Contains("ButtonR(Clone)/LockKey", game.Screen);
-			((FlowRightButton)Object.FindObjectsOfType(typeof(FlowRightButton))[0]).OnJumpChapter();
+			game.Send("ColliderBoxD#2", "OnClick");
+			Assert.Null(GameObject.Find("TwoButtonPopupLeft(Clone)"));
+			EngineHost.Drag("Scroll", -400, 0);
+			game.Send("ColliderBoxD", "OnClick");
 			Assert.True(game.UntilScreen("本編のクリアが必要です"), game.Screen);
 		}
 	}

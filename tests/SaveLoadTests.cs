@@ -136,6 +136,9 @@ public class SaveLoadTests
 		using (Game game = Registered())
 		{
 			SecondPage(game);
+			EngineHost.Drag("TouchPanel", 0, 200);
+			game.Run(1);
+			Assert.DoesNotContain("BackLogPopup", game.Screen);
 			Tap(game, "G_MenuButton");
 			Assert.True(game.UntilScreen("MenuBackLogLock: sprite menu_backlog_lock"), game.Screen);
 			Assert.Contains("MenuSaveLock: sprite menu_save_lock", game.Screen);
@@ -155,8 +158,13 @@ public class SaveLoadTests
 			Assert.Contains("まぶしい光で目が覚めた", game.Screen);
 			Tap(game, "BackLogOKButton");
 			Assert.True(game.Until(() => Waiting() && !game.Screen.Contains("BackLogPopup")), game.Screen);
-			Flicker.Dispatch(Flicker.Direction.Up);
-			Assert.True(game.UntilScreen("BackLogPopup(Clone)"), game.Screen);
+			EngineHost.Drag("TouchPanel", 0, 200);
+			game.Run(1);
+			Assert.Contains("BackLogPopup(Clone)/ScrollView/LogArea/LogText: label", game.Screen);
+			Tap(game, "BackLogOKButton");
+			Assert.True(game.Until(() => Waiting() && !game.Screen.Contains("BackLogPopup")), game.Screen);
+			EngineHost.Drag("TouchPanel", 0, -200);
+			PageShows(game, "どちらへ行こう");
 		}
 	}
 

@@ -1,5 +1,5 @@
 // Stand-in for the Unity player: sets the data folder, starts the game server stand-in, loads the start scene, runs the
-// frames and follows the commands read from standard input (send, press, release, back, pause, resume, wait, screen,
+// frames and follows the commands read from standard input (send, press, release, drag, back, pause, resume, wait, screen,
 // scene, quit).
 using System;
 using System.Collections.Concurrent;
@@ -55,6 +55,7 @@ static class Program
         if (p.Length == 0) return;
         if (p[0] == "send" && p.Length >= 3) EngineHost.Send(p[1], p[2], p.Length > 3 ? p[3] : null);
         else if ((p[0] == "press" || p[0] == "release") && p.Length == 2) EngineHost.Press(p[1], p[0] == "press");
+        else if (p[0] == "drag" && p.Length == 4) EngineHost.Drag(p[1], float.Parse(p[2], CultureInfo.InvariantCulture), float.Parse(p[3], CultureInfo.InvariantCulture));
         else if (p[0] == "back") EngineHost.Back();
         else if (p[0] == "pause" || p[0] == "resume") EngineHost.Pause(p[0] == "pause");
         else if (p[0] == "wait" && p.Length == 2) EngineHost.Run(float.Parse(p[1], CultureInfo.InvariantCulture));

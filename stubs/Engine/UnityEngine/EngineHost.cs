@@ -154,6 +154,24 @@ namespace UnityEngine
             if (go != null) go.SendMessage("OnPress", pressed, SendMessageOptions.DontRequireReceiver);
         }
 
+        // A finger put down on an object, moved by (dx, dy) screen pixels over a few frames and lifted: NGUI's OnPress(true),
+        // OnDrag each frame with that frame's move, OnDragEnd and OnPress(false); a touch that moved is no click.
+        public static void Drag(string objectName, float dx, float dy)
+        {
+            GameObject go = Tappable(objectName);
+            if (go == null) return;
+            const int steps = 5;
+            go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+            for (int i = 0; i < steps; i++)
+            {
+                Frame();
+                go.SendMessage("OnDrag", new Vector2(dx / steps, dy / steps), SendMessageOptions.DontRequireReceiver);
+            }
+            Frame();
+            go.SendMessage("OnDragEnd", SendMessageOptions.DontRequireReceiver);
+            go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+        }
+
         // What a finger can touch: an active object on the screen whose collider, if it has one, is enabled.
         static GameObject Tappable(string objectName)
         {
