@@ -154,13 +154,14 @@ namespace Obnedor
 				if (textCallback != null) {
 						log = @"load text file is : [";
 				}
-				DeviceConsole.Log (log + "file://" + path + @"]");
+				string url = "file://" + path;
+				DeviceConsole.Log (log + url + @"]");
 				
 				WWW ww = null;
 				// The WWW constructor can throw, for example on a bad path. The item then fails,
 				// and the queue moves on.
 				try {
-						ww = new WWW ("file://" + path);
+						ww = new WWW (url);
 				} catch (Exception e) {
 						Debug.Log (e.Message);
 						if (callback != null) {

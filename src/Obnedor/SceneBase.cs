@@ -65,8 +65,9 @@ public abstract class SceneBase : MonoBehaviour
     {
         commonManager = CommonManager.GetInstance();
         // A downloaded file that can't be read is reported to this scene's listeners, if it has any.
-        commonManager.GetOptionManager<LoadTexture>().SetTextListener(GetComponent<ScenarioEngine.LoadTextListener>());
-        commonManager.GetOptionManager<LoadTexture>().SetTextureListener(GetComponent<ScenarioEngine.LoadTextureListener>());
+        LoadTexture loadTexture = commonManager.GetOptionManager<LoadTexture>();
+        loadTexture.SetTextListener(GetComponent<ScenarioEngine.LoadTextListener>());
+        loadTexture.SetTextureListener(GetComponent<ScenarioEngine.LoadTextureListener>());
     }
 
     protected IEnumerator FadeIn()
