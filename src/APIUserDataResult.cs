@@ -60,10 +60,10 @@ public class APIUserDataResult
       string restoreSaveDataJSON = WWW.UnEscapeURL((string)SafeGetFromDictiony("restore_savedata", dictionary));
       restore_savedata = Obnedor.MiniJSON.Json.Deserialize(restoreSaveDataJSON) as Dictionary<string, object>;
 
-			episode = SafeGetFromDictiony("episode", dictionary) as Dictionary<string, object>;
+			episode = SafeGetFromDictiony("episode", dictionary) as Dictionary<string, object> ?? new Dictionary<string, object>();
 			// Iterates over a copy, because removing from the dictionary while enumerating it
-			// would throw. Only episodes whose value is 1 are kept. A missing episode key makes
-			// this throw.
+			// would throw. Only episodes whose value is 1 are kept. A missing episode key gives
+			// an empty dictionary.
 			foreach (var item in new List<KeyValuePair<string, object>>(episode)) {
 				int value = System.Convert.ToInt32(item.Value);
 				if (value != 1) {
