@@ -20,7 +20,27 @@ public class AssetBundleFileCheckerLoader : MonoBehaviour
     }
     public void LoadText(string path, System.Action<string> callback)
     {
-        StartCoroutine(_LoadText(path, callback));
+        RunRoutine(_LoadText(path, callback));
+    }
+    private void RunRoutine(IEnumerator routine)
+    {
+#if UNITY_EDITOR
+        // Coroutines are not advanced outside play mode, so step the routine from the editor update loop.
+        if (!Application.isPlaying)
+        {
+            UnityEditor.EditorApplication.CallbackFunction step = null;
+            step = () =>
+            {
+                if (!routine.MoveNext())
+                {
+                    UnityEditor.EditorApplication.update -= step;
+                }
+            };
+            UnityEditor.EditorApplication.update += step;
+            return;
+        }
+#endif
+        StartCoroutine(routine);
     }
     private IEnumerator _LoadText(string path, System.Action<string> callback)
     {
@@ -98,7 +118,7 @@ public class AssetBundleFileCheckerLoader : MonoBehaviour
     }
     public void LoadTexture(string path, System.Action<Texture> callback)
     {
-        StartCoroutine(_LoadTexture(path, callback));
+        RunRoutine(_LoadTexture(path, callback));
     }
     private IEnumerator _LoadTexture(string path, System.Action<Texture> callback)
     {
