@@ -22,6 +22,8 @@ public class BGMManager : MonoBehaviour
 
     private float keepVolume;
 
+    private bool _pausedFlag = false;
+
     private BGMType _type;
     
     private float _volume = 1;
@@ -130,9 +132,10 @@ public class BGMManager : MonoBehaviour
             getAS = GetComponent<AudioSource>();
         }
 
-        // The tag lets volume, StopBGM and the per-frame cleanup find this source; each call adds
-        // another BGMTag component.
-        getAS.gameObject.AddComponent<BGMTag>();
+        // The tag lets volume, StopBGM and the per-frame cleanup find this source; it is added
+        // only when the object does not carry one yet.
+        if (getAS.gameObject.GetComponent<BGMTag>() == null)
+            getAS.gameObject.AddComponent<BGMTag>();
 
         // Non stops the source without loading any clip.
         if (_type == BGMType.Non)
@@ -157,6 +160,7 @@ public class BGMManager : MonoBehaviour
     {
         // Plays with the given loop setting and the current volume, which is 0 while muted.
         getAs.loop = loopFlag;
+        _pausedFlag = false;
         getAs.PlayDelayed(0f);
 
         getAs.volume = _volume;
@@ -164,6 +168,7 @@ public class BGMManager : MonoBehaviour
 
     public void StopBGM(bool pauseFlag = false)
     {
+        _pausedFlag = pauseFlag;
         Object[] objects = GameObject.FindObjectsOfType( typeof( BGMTag ));
         int objectLength = objects.Length;
         int deleteCount = 0;
@@ -257,9 +262,8 @@ public class BGMManager : MonoBehaviour
             else
                 _as = obj.GetComponent<AudioSource>();
 
-            // A paused source also reports isPlaying false, so a paused child source is destroyed
-            // here on the next frame.
-            if (_as.isPlaying == false)
+            // A paused source also reports isPlaying false, so sources are kept while paused.
+            if (_as.isPlaying == false && _pausedFlag == false)
             {
                 obj.tag = "Untagged";
 
