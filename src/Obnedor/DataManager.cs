@@ -964,6 +964,10 @@ namespace Obnedor
                     continue;
                 }
                 Dictionary<string, object> jsonDic = Json.Deserialize (FlowChartInfo) as Dictionary<string, object>;
+                if (jsonDic == null)
+                {
+                    continue;
+                }
                 Dictionary<string, object> chapter = ObnedorTools.ToSimpleDictionary (jsonDic["chapter"]);
                 foreach (object obj in chapter.Values)
                 {
@@ -1059,13 +1063,17 @@ namespace Obnedor
             {
                 return -1;
             }
-            int end = filename.IndexOf ("/");
+            int end = filename.IndexOf ("/", start);
             if (end < 0)
             {
-                end = filename.IndexOf ("-");
+                end = filename.IndexOf ("-", start);
             }
-            // The chapter number runs from after "cp" to the first "/" or, failing that, the first
-            // "-".
+            if (end < 0)
+            {
+                return -1;
+            }
+            // The chapter number runs from after "cp" to the first "/" after it or, failing that,
+            // the first "-" after it.
             int chapter = ObnedorTools.ToInt (filename.Substring (start + 2, end - start - 2));
             start = filename.IndexOf ("-");
             if (start < 0)
