@@ -67,16 +67,19 @@ public class Indicator : MonoBehaviour
 				//Android ActivityIndicatorの後始末
 				Handheld.StopActivityIndicator ();
 				// Clearing the instance lets the next Show build a new overlay.
-				instance = null;
+				if (instance == this) {
+						instance = null;
+				}
 		}
 		
 		/// <summary>
-		/// No effect when nothing is showing. The instance becomes null only once OnDestroy runs.
+		/// No effect when nothing is showing. The instance becomes null at once.
 		/// </summary>
 		public static void Stop ()
 		{
 				if (instance != null) {
 						NGUITools.Destroy (instance.gameObject);
+						instance = null;
 				}
 		}
 		
