@@ -40,8 +40,7 @@ public class InformationUpdater : MonoBehaviour
         // Hidden again before each check, so a failed API call leaves it off.
         goChild.SetActive(false);
 
-        // A new API component is added on every call and never removed, so they pile up on this
-        // object.
+        // A new API component is added on every call and removed once its result has been read.
         APICallPresentHistory api = gameObject.AddComponent<APICallPresentHistory>();
         yield return StartCoroutine(api.Call());
 
@@ -52,6 +51,7 @@ public class InformationUpdater : MonoBehaviour
         {
             goChild.SetActive(true);
         }
+        Destroy(api);
 
     }
 }
