@@ -129,8 +129,8 @@ namespace Obnedor
 				Texture tex = null;
 				string text = string.Empty;
 				
-				// This placeholder is replaced and never returned.
-				Texture2D texture2d = new Texture2D (0, 0);
+				// Assigned only when a bytes request decodes its image.
+				Texture2D texture2d = null;
 				
 				string path = ResourceManager.AssetBundleRootPath + "/" + name + ".unity3d";
 				path = System.IO.Path.GetFullPath (path);
@@ -209,9 +209,10 @@ namespace Obnedor
 												textureListener.OnLoadTextureFailure (new object[] { e.Message, path });
 										}
 										
-										// In the texture case the callback already ran with null
-										// here, and it runs again with null below.
+										// In the texture case the callback runs with null here,
+										// and is cleared so it does not run again below.
 										callback (null);
+										callback = null;
 								}else
 								{
 										if( textListener )
@@ -246,12 +247,13 @@ namespace Obnedor
 								string TexObjectName = ObnedorTools.getFilenameWithoutPathAndExt (name);
 								if (bytes) {
 										TextAsset TA = assetbundle.LoadAsset (TexObjectName, typeof(TextAsset)) as TextAsset;
-										texture2d = new Texture2D (0, 0, TextureFormat.ARGB32, false);
-										// LoadImage resizes the 0x0 texture to the image's size.
-										// If the TextAsset is missing, TA is null and this line
-										// throws.
-										texture2d.LoadImage (TA.bytes);
-										tex = texture2d;
+										// If the TextAsset is missing, tex stays null.
+										if (TA != null) {
+												texture2d = new Texture2D (0, 0, TextureFormat.ARGB32, false);
+												// LoadImage resizes the 0x0 texture to the image's size.
+												texture2d.LoadImage (TA.bytes);
+												tex = texture2d;
+										}
 								} else {
 										tex = assetbundle.LoadAsset<Texture> (TexObjectName);
 								}
