@@ -333,7 +333,7 @@ namespace Obnedor
         static private bool IsApplicationInstalled(string urlschema, Dictionary<string, object> options = null){
             // Reads signature_hash from options and asks Java whether the named package matches
             // that signature.
-            return mobaframeworkInstance.Call<bool>("IsMatchSignaturePackageName", urlschema, (string)options["signature_hash"]);
+            return mobaframeworkInstance.Call<bool>("IsMatchSignaturePackageName", urlschema, options != null ? (string)options["signature_hash"] : string.Empty);
         }
         /// <summary>
         /// Android : 指定したURLスキーマのアプリケーションがインストールされているか
