@@ -91,7 +91,7 @@ public class SaveLoadTests
 	}
 
 	[Fact]
-	public void TheOptionRingOpensTheSettingsAndTheGuidePageAndCloses()
+	public void TheOptionRingOpensTheSettingsAndTheGuidePageClosesAndLeadsToTheTitle()
 	{
 		using (Game game = Registered())
 		{
@@ -106,6 +106,16 @@ public class SaveLoadTests
 			Assert.Contains("[url] " + Game.Server.BaseUrl + "/userguide/top.php", game.Log.ToString());
 			EngineHost.Back();
 			Assert.True(game.Until(() => !OptionPopup.isShowOption() && !game.Screen.Contains("OptionPopup(Clone)")), game.Screen);
+			// Leaving by the ring's title button leaves the back key working on later screens.
+			Tap(game, "MoveRoot/Option");
+			game.Run(1);
+			Tap(game, "OptionTitleButton");
+			Assert.True(game.UntilScreen("scene: Title"), game.Screen);
+			game.Load("DataLoad");
+			Assert.True(game.UntilScreen("LoadSlot1Locked"), game.Screen);
+			game.Run(1);
+			EngineHost.Back();
+			Assert.True(game.UntilScreen("scene: TopMenu"), game.Screen);
 		}
 	}
 

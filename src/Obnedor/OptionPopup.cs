@@ -6,8 +6,8 @@ using System.Collections.Generic;
 namespace Obnedor
 {
 	/// <summary>
-	/// Options menu. While one is open, isShowOption reports true; the flag is cleared only when
-	/// the closing animation finishes and the object is destroyed.
+	/// Options menu. While one is open, isShowOption reports true; the flag is cleared when
+	/// the closing animation finishes or the object is destroyed.
 	/// </summary>
 	public class OptionPopup : MonoBehaviour {
 
@@ -40,6 +40,11 @@ namespace Obnedor
 		
 		// Update is called once per frame
 		void Update () {
+		}
+
+		void OnDestroy ()
+		{
+			_isShowOption = false;
 		}
 
 		// とじる
