@@ -244,7 +244,12 @@ public class ShopManager : SceneBase {
 			string normalPrice = string.Empty;
 			CrystalsObject.items[iW00].SetActive(true);
 			if(! string.IsNullOrEmpty( Crystals[iW00].linkProductID ) ){
-				normalPrice = shopObject.GetItemParameter(Crystals[iW00].linkProductID).price;
+				StoreData sdC00 = shopObject.GetItemParameterByItemID(Crystals[iW00].linkProductID);
+				if(sdC00 == null){
+					bError = true;
+				}else{
+					normalPrice = sdC00.price;
+				}
 			}
 			
 			bool bMask = false;
@@ -560,7 +565,8 @@ public class ShopManager : SceneBase {
 		
 		//不死鳥の羽根を購入したときは、↓
 		if(dataManager.limiterItems.FreeWing){
-			CrystalTab();	
+			CrystalsObject.RootObject.SetActive(true);
+			WingsObject.RootObject.SetActive(false);
 		}
 		DeviceConsole.Log("updateContents finished");
 		
