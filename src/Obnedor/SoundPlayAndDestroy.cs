@@ -137,6 +137,7 @@ public class SoundPlayAndDestroy : MonoBehaviour
 		AS.Stop();
 		AS.clip = null;
 		AS.mute = false;
+		bMute = false;
 		AS.volume = 1;
 		AS.loop = false;
 		AS.pitch = 1;
