@@ -444,6 +444,9 @@ namespace Obnedor
 			// 翌日対応
 			if( iSDate != iSTimeOfDay){
 				iSTimeComp += 24;
+				if( iSDate != nowTime.AddDays(-1).ToString("yyyyMMdd").ToInt()){
+					iSTimeComp += 24;
+				}
 			}
 
 			// Before the cutoff hour, the next cutoff is the same day: saved 02h, now 05h gives 5
