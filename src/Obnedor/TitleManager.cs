@@ -749,8 +749,8 @@ namespace Obnedor
 			Indicator.Show( 30.0f);
 			
 			string	param	= string.Empty;
-			param	+= string.Format( "&handover_id={0}", handoverCode); // ナイトメアID
-			param	+= string.Format( "&handover_pass={0}", passCode); // 引き継ぎ交換コード
+			param	+= string.Format( "&handover_id={0}", System.Uri.EscapeDataString(handoverCode)); // ナイトメアID
+			param	+= string.Format( "&handover_pass={0}", System.Uri.EscapeDataString(passCode)); // 引き継ぎ交換コード
 
 			var	request	= MFRequest.AttachRequest( this.gameObject);
 			// The ArrayList must hold the ID at index 0 and the code at index 1. A missing entry
@@ -868,7 +868,7 @@ namespace Obnedor
 			Indicator.Show( 30.0f);
 			
 			string	param	= string.Empty;
-			param	+= string.Format( "&handover_id={0}", handoverCode); // ナイトメアID
+			param	+= string.Format( "&handover_id={0}", System.Uri.EscapeDataString(handoverCode)); // ナイトメアID
 
 			var	request	= MFRequest.AttachRequest( this.gameObject);
 			request.ignoreAutoReactionErrorType	= MFRequestErrorType.All;
@@ -978,7 +978,7 @@ namespace Obnedor
 			Indicator.Show( 30.0f);
 			
 			string	param	= string.Empty;
-			param	+= string.Format( "&handover_id={0}", nmpID); // nmpid
+			param	+= string.Format( "&handover_id={0}", System.Uri.EscapeDataString(nmpID)); // nmpid
 			param	+= string.Format( "&handover_code={0}", handoverCode); // 引き継ぎ交換コード
 		
 			var	request	= MFRequest.AttachRequest( this.gameObject);
@@ -1239,8 +1239,8 @@ namespace Obnedor
 			Debug.Log("nmpid:" + handoverCode);
 
 			string	param	= string.Empty;
-			param	+= string.Format( "&handover_id={0}", handoverCode); // ナイトメアID
-			param	+= string.Format( "&handover_pass={0}", passCode); // 引き継ぎ交換コード
+			param	+= string.Format( "&handover_id={0}", System.Uri.EscapeDataString(handoverCode)); // ナイトメアID
+			param	+= string.Format( "&handover_pass={0}", System.Uri.EscapeDataString(passCode)); // 引き継ぎ交換コード
 			
 			var	request	= MFRequest.AttachRequest( this.gameObject);
 			request.ignoreAutoReactionErrorType	= MFRequestErrorType.All;
@@ -1322,9 +1322,9 @@ namespace Obnedor
 			Debug.Log("nmpid_new:" + newMailID);
 
 			string	param	= string.Empty;
-			param	+= string.Format( "&old_mail_id={0}", oldMailID); // 旧ナイトメアID
-			param	+= string.Format( "&new_mail_id={0}", newMailID); // 新ナイトメアID
-			param	+= string.Format( "&old_mail_pass={0}", password); // 旧パスワード
+			param	+= string.Format( "&old_mail_id={0}", System.Uri.EscapeDataString(oldMailID)); // 旧ナイトメアID
+			param	+= string.Format( "&new_mail_id={0}", System.Uri.EscapeDataString(newMailID)); // 新ナイトメアID
+			param	+= string.Format( "&old_mail_pass={0}", System.Uri.EscapeDataString(password)); // 旧パスワード
 			
 			var	request	= MFRequest.AttachRequest( this.gameObject);
 			request.ignoreAutoReactionErrorType	= MFRequestErrorType.All;
@@ -1398,7 +1398,7 @@ namespace Obnedor
 			Debug.Log("nmpid_old:" + handoverCode);
 
 			string	param	= string.Empty;
-			param	+= string.Format( "&handover_id={0}", handoverCode); // ナイトメアID
+			param	+= string.Format( "&handover_id={0}", System.Uri.EscapeDataString(handoverCode)); // ナイトメアID
 			
 			var	request	= MFRequest.AttachRequest( this.gameObject);
 			request.ignoreAutoReactionErrorType	= MFRequestErrorType.All;
@@ -1497,7 +1497,7 @@ namespace Obnedor
 			Indicator.Show( 30.0f);
 			
 			string	param	= string.Empty;
-			param	+= string.Format( "&nmp_id={0}", address); // ナイトメアID(nmpid)
+			param	+= string.Format( "&nmp_id={0}", System.Uri.EscapeDataString(address)); // ナイトメアID(nmpid)
 			
 			var	request	= MFRequest.AttachRequest( this.gameObject);
 			request.ignoreAutoReactionErrorType	= MFRequestErrorType.All;

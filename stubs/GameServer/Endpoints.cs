@@ -13,10 +13,11 @@ namespace GameServer
 
 		static Reply Ok(object data) { return new Reply("2000", data); }
 
+		/// <summary>The value unescaped, as a form body carries it.</summary>
 		static string Get(Dictionary<string, string> form, string key)
 		{
 			string v;
-			return form.TryGetValue(key, out v) ? v : "";
+			return form.TryGetValue(key, out v) ? Unescape(v) : "";
 		}
 
 		static Dictionary<string, object> Data(params object[] pairs)

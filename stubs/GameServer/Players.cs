@@ -283,7 +283,7 @@ namespace GameServer
 			return true;
 		}
 
-		/// <summary>queue, savedata and current_device_name come URL-escaped, spaces as '+'.</summary>
+		/// <summary>Form values come URL-escaped, spaces as '+'.</summary>
 		static string Unescape(string s)
 		{
 			return WebUtility.UrlDecode(s);
