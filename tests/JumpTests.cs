@@ -200,7 +200,7 @@ public class JumpTests
 	}
 
 	[Fact]
-	public void TheTopMenuTellsOfAddedEpisodesOnce()
+	public void TheTopMenuTellsOfAddedEpisodesOnceAndPassesOverADamagedFlowchart()
 	{
 		using (Game game = Registered())
 		{
@@ -209,6 +209,15 @@ public class JumpTests
 			game.Send("LeftButton", "OnClick");
 			// Chapter 1's right branch and the EV flowchart's entry.
 			Assert.True(game.Until(() => Data.systemSaveData.GetAddEPPopupCount() == 2));
+		}
+		// A damaged chapter flowchart is passed over: the EV entry still counts and the menu gets ready.
+		using (Game game = Registered())
+		{
+			PlaceFlow(game, "1", "not json");
+			game.Load("TopMenu");
+			Assert.True(game.UntilScreen("新しいエピソードが追加されました"), game.Screen);
+			game.Send("LeftButton", "OnClick");
+			Assert.True(game.Until(() => Data.systemSaveData.GetAddEPPopupCount() == 1));
 		}
 	}
 

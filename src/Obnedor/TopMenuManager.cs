@@ -325,7 +325,7 @@ namespace Obnedor
             string message = string.Empty;
             Indicator.Show(30);
             var request = MFRequest.AttachRequest(gameObject);
-            string param = string.Format("&count={0}&comment={1}",count,report);
+            string param = string.Format("&count={0}&comment={1}",count,System.Uri.EscapeDataString(report ?? string.Empty));
             if (dataManager.systemSaveData.isDebugKusanoneLimitOff) {
                 param += string.Format("&debug_nolimit_today=1");
             }
@@ -524,6 +524,7 @@ namespace Obnedor
         //追加エピソード数確認用
         IEnumerator getAddEpTotalCount()
         {
+            bool popupAlreadyShown = textLoadFailurePopup;
             textLoadFailurePopup = true;
             // チャプター数分回す
             for (int iChap = 1; iChap <= 8; iChap++)
@@ -539,6 +540,7 @@ namespace Obnedor
                 if (GetFlowChartInfo != null && GetFlowChartInfo != "")
                 {
                     Dictionary<string, object> jsonDic = Obnedor.MiniJSON.Json.Deserialize(GetFlowChartInfo) as Dictionary<string, object>;
+                    if (jsonDic == null) continue;
                     Dictionary<string, object> iChapJson = jsonDic["chapter"].ToSimpleDictionary() as Dictionary<string, object>;
                     foreach (var i in iChapJson.Values)
                     {
@@ -560,9 +562,9 @@ namespace Obnedor
             if (GetFlowChartInfoEx != null && GetFlowChartInfoEx != "")
             {
                 Dictionary<string, object> jsonDic = Obnedor.MiniJSON.Json.Deserialize(GetFlowChartInfoEx) as Dictionary<string, object>;
-				iNowAddEpCount += jsonDic.Values.Count;
+				if (jsonDic != null) iNowAddEpCount += jsonDic.Values.Count;
 			}
-            textLoadFailurePopup = false;
+            textLoadFailurePopup = popupAlreadyShown;
         }
 
 
