@@ -63,6 +63,8 @@ namespace Obnedor.UniLib
 				// プライベートメソッドの場合のフラグを指定
 				bf = 
 					BindingFlags.InvokeMethod | 
+						BindingFlags.Instance |
+						BindingFlags.Static |
 						BindingFlags.NonPublic;
 			}
 
