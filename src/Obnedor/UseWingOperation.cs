@@ -251,6 +251,7 @@ namespace Obnedor
 						// user is sent to the top menu instead of buying again.
 						if (reStatus == RestorePopup.Status.RestoreSuccess)
 						{
+								Indicator.Stop ();
 								TwoButtonPopup twoButtonPopup = TwoButtonPopup.Create ();
 								twoButtonPopup.SetTexts ("反映されていないアイテム", 
 										"ゲームに反映されていない購入済みのアイテムがありました。\n" +
