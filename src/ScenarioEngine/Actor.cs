@@ -215,14 +215,14 @@ namespace ScenarioEngine
         /// </summary>
         public void StartAnalyzeWithTouch()
         {
-            --stopCountUntilTouch;
-
-            // Clamped so a stray touch cannot build up credit that would cancel a later
+            // A stray touch is ignored so it cannot build up credit that would cancel a later
             // StopAnalyzeUntilTouch.
-            if ( stopCountUntilTouch < 0 )
+            if ( stopCountUntilTouch <= 0 )
             {
-                stopCountUntilTouch = 0;
+                return;
             }
+
+            --stopCountUntilTouch;
 
             StartAnalyze ();
         }
@@ -722,14 +722,15 @@ namespace ScenarioEngine
 
             // The index is only advanced when nothing was removed, so one-shot listeners are taken
             // out without skipping the next entry.
-            for (int i = 0; i < listeners[pluginName].Count;)
+            List<ListenerInfo> list = listeners[ pluginName ];
+            for (int i = 0; i < list.Count;)
             {
-                ListenerInfo listenerInfo = listeners[pluginName][i];
+                ListenerInfo listenerInfo = list[i];
                 listenerInfo.callback.Invoke( option );
 
                 if ( listenerInfo.isOnce )
                 {
-                    listeners[ pluginName ].Remove( listenerInfo );
+                    list.Remove( listenerInfo );
                 }
                 else
                 {
@@ -737,7 +738,7 @@ namespace ScenarioEngine
                 }
             }
 
-            if ( listeners[ pluginName ].Count == 0 )
+            if ( list.Count == 0 && listeners.ContainsKey( pluginName ) && listeners[ pluginName ] == list )
             {
                 listeners.Remove(pluginName);
             }
