@@ -142,6 +142,7 @@ namespace ScenarioEngine
             fontmap.uiLabel.pivot = UIWidget.Pivot.TopLeft;
             fontmap.uiLabel.overflowMethod = UILabel.Overflow.ResizeFreely;
             fontmap.size = (fontsize);
+            fontmap.uiLabel.fontSize = fontsize;
             fontmap.uiLabel.text = characters;
         }
 
@@ -262,6 +263,8 @@ namespace ScenarioEngine
                 uiLabel.fontSize = size;
                 if(isBold) {
                     uiLabel.fontStyle = FontStyle.Bold;
+                } else {
+                    uiLabel.fontStyle = FontStyle.Normal;
                 }
                 uiLabel.text = chara;
 
