@@ -83,9 +83,9 @@ namespace ScenarioEngine
 
         protected void Add( string name, string text )
         {
-            // Removes at most one item per call and checks before adding, so the list can hold
-            // historyLength + 1 entries.
-            if ( items.Count > historyLength )
+            // Removes at most one item per call and checks before adding, so the list holds
+            // at most historyLength entries.
+            if ( items.Count > 0 && items.Count >= historyLength )
             {
                 items.RemoveAt( 0 );
             }
