@@ -69,6 +69,8 @@ namespace ScenarioEngine
             instance.rootLayer.RemoveAllChildren();
             instance.layers = new Dictionary<string, Layer>();
             instance.textLayer = null;
+            instance.lineCursorLayer = null;
+            instance.pageCursorLayer = null;
 
             var layerInfo = Setting.layer;
             // layer is declared outside the loop, so a layer type this switch does not handle
