@@ -52,13 +52,16 @@ public class ScenarioTests
 			game.PlaceChapter1();
 			game.Load("Start");
 			Assert.True(game.UntilScreen("scene: Title"));
-			var tokens = new Parser().Analyze("</*>note<*/>一行目 // cut\n<zz><b1=cp1/x.txt txt=\"A B\"><i001>3>\n");
-			Assert.Equal(new[] { "Text", "LineBreak", "Selection", "FlagChecker" }, tokens.Where(t => t.type != Parser.TokenType.End).Select(t => t.className));
+			var tokens = new Parser().Analyze("</*>note<*/>一行目 // cut\n<zz><b1=cp1/x.txt txt=\"A B\"><i001>3>\n<i002>後\n");
+			Assert.Equal(new[] { "Text", "LineBreak", "Selection", "FlagChecker", "FlagChecker", "Text", "LineBreak" }, tokens.Where(t => t.type != Parser.TokenType.End).Select(t => t.className));
 			Assert.Equal("一行目 ", tokens[0].option["def"]);
 			Assert.Equal("cp1/x.txt", tokens[2].option["script"]);
 			Assert.Equal("1", tokens[2].option["id"]);
 			Assert.Equal("A B", tokens[2].option["txt"]);
 			Assert.Equal("gt", tokens[3].option["op"]);
+			// A bare flag closes at its own bracket.
+			Assert.Equal("0", tokens[4].option["v"]);
+			Assert.Equal("後", tokens[5].option["def"]);
 			Assert.Equal(Parser.TokenType.End, tokens.Last().type);
 		}
 	}

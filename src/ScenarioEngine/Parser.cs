@@ -255,10 +255,12 @@ namespace ScenarioEngine {
 				while (true) {
 					//「<imagefadeout」は見逃し
 					if (script.IndexOf('i', tokenHead + 1) == tokenHead + 1) {
-						// A tag starting with "i" that holds another "<" or ">" within its first
+						// A tag starting with "i" that holds an operator "<" or ">" within its first
 						// six characters is closed at the first ">" from offset 7 on, so that
 						// inner bracket does not end the token.
-						if (script.IndexOf(LEFT_TAG, tokenHead + 1) <= tokenHead + 6 || script.IndexOf(RIGHT_TAG, tokenHead + 1) <= tokenHead + 6) {
+						int innerLeft = script.IndexOf(LEFT_TAG, tokenHead + 1);
+						int innerRight = script.IndexOf(RIGHT_TAG, tokenHead + 1);
+						if ((innerLeft != -1 && innerLeft <= tokenHead + 6 && innerLeft < innerRight) || (innerRight != -1 && innerRight <= tokenHead + 6 && IsOperatorBracket(innerRight))) {
 							tokenTop = script.IndexOf(RIGHT_TAG, tokenHead + 7);
 							break;
 						}
@@ -431,9 +433,13 @@ namespace ScenarioEngine {
 		protected List<string> ConvertTagD(List<string> items) {
 
 			string target = items[0];
+			if (target.Length < 2 || target.IndexOf("=") == -1) {
+				return items;
+			}
 			string secondAlphabet = target.Substring(1, 1);
 
-			if (secondAlphabet.Equals("=")) {
+			int value = 0;
+			if (secondAlphabet.Equals("=") || !int.TryParse(secondAlphabet, out value)) {
 				return items;
 			}
 			string[] splited = target.Split('=');
@@ -469,7 +475,8 @@ namespace ScenarioEngine {
 			string secondAlphabet = target.Substring(1, 1);
 
 
-			if (secondAlphabet.Equals("=") || secondAlphabet.Equals(" ")) {
+			int value = 0;
+			if (secondAlphabet.Equals("=") || secondAlphabet.Equals(" ") || target.IndexOf("=") == -1 || !int.TryParse(secondAlphabet, out value)) {
 				return items;
 			}
 			string[] splited = target.Split('=');
@@ -489,7 +496,8 @@ namespace ScenarioEngine {
 			string firstAlphabet = target.Substring(0, 1);
 			string secondAlphabet = target.Substring(1, 1);
 
-			if (secondAlphabet.Equals("=")) {
+			int value = 0;
+			if (secondAlphabet.Equals("=") || !int.TryParse(secondAlphabet, out value)) {
 				return items;
 			}
 
@@ -550,6 +558,12 @@ namespace ScenarioEngine {
 
 		protected bool IsOperationString (string s) {
 			return (s.Equals("=") || s.Equals(">") || s.Equals("<") || s.Equals("+") || s.Equals("-"));
+		}
+
+		private bool IsOperatorBracket(int index) {
+			int nextRight = script.IndexOf(RIGHT_TAG, index + 1);
+			int nextLeft = script.IndexOf(LEFT_TAG, index + 1);
+			return nextRight != -1 && (nextLeft == -1 || nextRight < nextLeft);
 		}
 		/// <summary>
 		/// 機能が無効になっているトークンを創る
