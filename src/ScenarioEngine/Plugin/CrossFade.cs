@@ -164,7 +164,12 @@ namespace ScenarioEngine.Plugin
             GameObject backGround1 = null;
             UITexture texture1 = null;
 
+            Material oldMaterial = texture0.material;
             texture0.material = new Material( texture0.shader );
+            if ( oldMaterial != null )
+            {
+                UnityEngine.Object.Destroy( oldMaterial );
+            }
             texture0.color = new Color( 1, 1, 1, 1 );
 
             if ( isSkip == true )
