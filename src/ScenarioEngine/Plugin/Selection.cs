@@ -99,9 +99,8 @@ namespace ScenarioEngine.Plugin
 			int rows = this.maxSelectionCount / this.selectionInfo.numOfColumn;
 			if (this.selectionInfo.numOfColumn != 1)
 			{
-				// The rounding-up checks for an odd count, not the remainder by the column count,
-				// so it is exact only for 2 columns.
-				rows += (this.maxSelectionCount % 2) > 0 ? 1 : 0;
+				// Rounds up when the count does not fill the last row.
+				rows += (this.maxSelectionCount % this.selectionInfo.numOfColumn) > 0 ? 1 : 0;
 			}
 
 			// 表示上の位置に合わせて横位置・縦位置を決める
