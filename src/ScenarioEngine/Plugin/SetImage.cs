@@ -115,7 +115,7 @@ namespace ScenarioEngine.Plugin
 
 		public override void OnSkipFinish()
 		{
-			if (this.skipItems.Count == 0 && this.skipExItems.Count == 0)
+			if (this.skipItems.Count == 0 && this.skipExItems.Count == 0 && this.isFirstSkip)
 			{
 				return;
 			}
@@ -132,6 +132,10 @@ namespace ScenarioEngine.Plugin
 
 				SetImage tmp = new SetImage(this.actor);
 				tmp.Set(kv.Value, sys, true);
+				if (tmp.trgt == null)
+				{
+					continue;
+				}
 				// Kept hidden until the second OnSkipFinish pass sets alpha to 1, so images appear
 				// together.
 				tmp.trgt.alpha = 0f;
@@ -180,10 +184,15 @@ namespace ScenarioEngine.Plugin
 					this.Set(kv.Value, sys, true);
 					// Shows the image at once, since SetAlphaAndAnimation zeroes alpha in skip
 					// mode.
-					this.trgt.alpha = 1f;
+					if (this.trgt != null)
+					{
+						this.trgt.alpha = 1f;
+					}
 					Debugger.Log("set", kv.Value);
 				}
 			}
+			this.skipExItems.Clear();
+			this.isFirstSkip = true;
 		}
 
 		public override void Do(Dictionary<string, string> option, Actor.SystemOption systemOption)
@@ -436,6 +445,7 @@ namespace ScenarioEngine.Plugin
 			{
 				// 指定された画像とレイヤーが一緒で、位置情報が一緒場合は処理を止める
 				if (StateController.EqualTextureName(Layer, filename)) {
+					this.texture = trgt.mainTexture;
 					this.SetPosition();
 					Vector3 v = LayerManager.GetLayerComponent<Layer>(Layer).gameObject.transform.localPosition;
 					// Layer Y is stored negated, hence the -1 before comparing with posY.
