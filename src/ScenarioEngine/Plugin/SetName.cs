@@ -37,10 +37,9 @@ namespace ScenarioEngine.Plugin
 			{
 				this._Do(kv.Key, this.skipItemColors[kv.Key], kv.Value);
 			}
-			// Leaving the dictionaries null means Skip or OnSkipFinish on this instance would fail
-			// afterwards.
-			this.skipItems = null;
-			this.skipItemColors = null;
+			// Clearing the dictionaries lets later skips on this instance start from empty.
+			this.skipItems.Clear();
+			this.skipItemColors.Clear();
 		}
 
 		public override void Do(Dictionary<string, string> option, Actor.SystemOption systemOption)
