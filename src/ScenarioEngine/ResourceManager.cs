@@ -113,9 +113,11 @@ namespace ScenarioEngine {
             instance.defineFilename = pathList[2];
             instance.topScriptFilename = pathList[3];
             instance.firstScriptFilename = pathList[4];
-            // A non-numeric entry makes TryParse write 0, not -1, so HasPage() then returns true
-            // with page 0.
-            int.TryParse(pathList[5], out instance.page);
+            // A non-numeric entry leaves the page at -1, so HasPage() then returns false.
+            int parsedPage;
+            if (int.TryParse(pathList[5], out parsedPage)) {
+              instance.page = parsedPage;
+            }
           }
           instance.soundPath = Setting.windowPath.soundDir;
         }
