@@ -47,7 +47,7 @@ namespace ScenarioEngine
 		public static void Clear(string[] list)
 		{
 			Debugger.Log("ResourcePoolManager:Clear");
-			if (list == null || list.Length == 0) {
+			if (list == null) {
 				return;
 			}
 			if (dic == null || dic.Count == 0) {
