@@ -193,6 +193,7 @@ namespace ScenarioEngine
         /// </summary>
         public static void Initialize(SaveDataListener listener, string name, string saveDataJsonString) {
             _Initialize(listener, name);
+            autosave = new SaveData.Autosave();
 
             if(!string.IsNullOrEmpty(saveDataJsonString)) {
                 // Missing keys inside a present system or autosave object throw
