@@ -159,8 +159,8 @@ namespace ScenarioEngine {
     public static bool IsResourcePoolPossible() {
       uint heapSize = UnityEngine.Profiler.usedHeapSize;
       // バイトに変換
-      uint systemMemory = (uint)(SystemInfo.systemMemorySize * 1024 * 1024);
-      uint freeMemory = systemMemory - heapSize;
+      ulong systemMemory = (ulong)SystemInfo.systemMemorySize * 1024 * 1024;
+      ulong freeMemory = systemMemory - heapSize;
       // Pooling is refused when less than 128 MB (134217728 bytes) is free.
       if (freeMemory < (128 * 1024 * 1024)) {
         return false;
