@@ -509,8 +509,8 @@ namespace ScenarioEngine
             }
 
             // The 0.001 nudge stops CeilToInt from landing on an exact integer. For line=20:
-            // per≈0.5001, diff=ceil(10*0.5001)=6, size=24.
-            float per = (line - Text.MIN_LINE + 0.001f) / (Text.MAX_LINE - Text.MIN_LINE);
+            // per≈0.4999, diff=ceil(10*0.4999)=5, size=25.
+            float per = (line - Text.MIN_LINE - 0.001f) / (Text.MAX_LINE - Text.MIN_LINE);
             int diff = Mathf.CeilToInt((Text.MIN_LINE_SIZE - Text.MAX_LINE_SIZE) * per);
             InitializeTextSetting(line, Text.MIN_LINE_SIZE - diff);
         }
