@@ -16,7 +16,7 @@ namespace ScenarioEngine {
         public float baseY { get; private set; }
 
         /// <summary>
-        /// Zero when no line exists yet, so NextLine on an empty layer compares 0 against baseX.
+        /// Zero when no line exists yet, so NextLine on an empty layer treats it as an empty line.
         /// </summary>
         public float nextX { get {
             return lines.Count == 0 ? 0 : lines[currentLineNumber].nextX;
@@ -172,7 +172,7 @@ namespace ScenarioEngine {
         public void NextLine() {
             // Ignores the request when the current line is empty, so repeated calls do not stack
             // blank lines.
-            if (nextX <= baseX) {
+            if (nextX <= 0) {
                 return;
             }
             ForceNextLine();
@@ -215,7 +215,7 @@ namespace ScenarioEngine {
             }
 
             dummyTextLayer.Clear();
-            Destroy(dummyTextLayer);
+            Destroy(dummyTextLayer.gameObject);
 
             return new Rect(0, 0, width, height);
         }
