@@ -109,15 +109,14 @@ namespace ScenarioEngine
 
         public static Color CreateColor(string red, string green, string blue)
         {
-            // The alpha string "255" is parsed in the given base, so in base 16 it becomes 0x255,
-            // which is over 1.
+            // The alpha string "255" is parsed in base 10 here.
             return CreateColor(red, green, blue, "255", 10);
         }
 
 
         public static Color CreateColor(string red, string green, string blue, int format)
         {
-            return CreateColor(red, green, blue, "255", format);
+            return CreateColor(red, green, blue, Convert.ToString(COLOR_MAX_INT, format), format);
         }
 
 
@@ -267,19 +266,23 @@ namespace ScenarioEngine
                     }
                 }
 
-                foreach (DelayItem item in removeList)
+                try
                 {
-                    // A callback that schedules a new DelayUpdate adds it to delayUpdateList,
-                    // which is not being walked at this point, so it runs on a later frame. If a
-                    // callback throws, removeList is not cleared and those items run again next
-                    // frame.
-                    item.callback();
-                    // Remove matches by value equality on the struct, so of two items with the
-                    // same end time and delegate, the first one is removed.
-                    delayUpdateList.Remove(item);
+                    foreach (DelayItem item in removeList)
+                    {
+                        // A callback that schedules a new DelayUpdate adds it to delayUpdateList,
+                        // which is not being walked at this point, so it runs on a later frame. If a
+                        // callback throws, removeList is still cleared and that item does not run again.
+                        // Remove matches by value equality on the struct, so of two items with the
+                        // same end time and delegate, the first one is removed.
+                        delayUpdateList.Remove(item);
+                        item.callback();
+                    }
                 }
-
-                removeList.Clear();
+                finally
+                {
+                    removeList.Clear();
+                }
             }
         }
         #endregion
