@@ -25,8 +25,8 @@ public class TheFirstDownload : MonoBehaviour {
             DeviceConsole.Log( "Permission Check Start" );
             // Without write permission the startup stops here and Update never changes scene,
             // because permissionCheck stays false.
-            permissionCheck = CheckPermission.CheckPermissions( new string[]{ "WRITE_EXTERNAL_STORAGE" } );
-            if( !permissionCheck )
+            bool granted = CheckPermission.CheckPermissions( new string[]{ "WRITE_EXTERNAL_STORAGE" } );
+            if( !granted )
             {
 				DeviceConsole.Log( "Permission:false" );
                 PermissionErrorPopup.Create();
@@ -55,6 +55,7 @@ public class TheFirstDownload : MonoBehaviour {
 
             // Update loads Splash on the next frame; the expansion pack check only runs while this
             // is still 0.
+            permissionCheck = true;
             iChangeScene = 1;
 	}	
 	
