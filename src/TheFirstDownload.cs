@@ -53,8 +53,7 @@ public class TheFirstDownload : MonoBehaviour {
 			bdl.UpdateResourceVersion();
 			
 
-            // Update loads Splash on the next frame; the expansion pack check only runs while this
-            // is still 0.
+            // Update waits until the upgrades above are done, then loads Splash on the next frame.
             permissionCheck = true;
             iChangeScene = 1;
 	}	
