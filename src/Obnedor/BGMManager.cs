@@ -2,9 +2,9 @@
  * Plays background music through AudioSources marked with a BGMTag, either on this object or on a
  * child it creates. Setting volume clamps it to 0..1 and pushes it to every tagged source.
  * muteFlag keeps the volume, zeroes it and saves the mute state in PlayerPrefs. A request stack
- * lets PushStartBGM remember the current type and PopStartBGM resume it. Every frame, tagged
- * sources that are no longer playing are retagged and destroyed, unless they are this object's own
- * source.
+ * lets PushStartBGM remember the current type and PopStartBGM resume it. Every frame, unless the
+ * music is paused, tagged sources that are no longer playing are retagged and destroyed, unless they
+ * are this object's own source.
  */
 using UnityEngine;
 using System.Collections.Generic;

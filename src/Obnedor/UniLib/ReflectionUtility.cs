@@ -54,7 +54,8 @@ namespace Obnedor.UniLib
 
 		static object _InvokeMember(Type t, string methodName, object target, params object[] args)
 		{
-			// Only InvokeMethod is set on the first try. The second try adds NonPublic.
+			// Only InvokeMethod is set on the first try. The second try adds NonPublic, with Instance
+			// and Static.
 			var bf = System.Reflection.BindingFlags.InvokeMethod;
 
 			try{
