@@ -129,9 +129,6 @@ namespace Obnedor
 				Texture tex = null;
 				string text = string.Empty;
 				
-				// Assigned only when a bytes request decodes its image.
-				Texture2D texture2d = null;
-				
 				string path = ResourceManager.AssetBundleRootPath + "/" + name + ".unity3d";
 				path = System.IO.Path.GetFullPath (path);
 				
@@ -249,7 +246,7 @@ namespace Obnedor
 										TextAsset TA = assetbundle.LoadAsset (TexObjectName, typeof(TextAsset)) as TextAsset;
 										// If the TextAsset is missing, tex stays null.
 										if (TA != null) {
-												texture2d = new Texture2D (0, 0, TextureFormat.ARGB32, false);
+												Texture2D texture2d = new Texture2D (0, 0, TextureFormat.ARGB32, false);
 												// LoadImage resizes the 0x0 texture to the image's size.
 												texture2d.LoadImage (TA.bytes);
 												tex = texture2d;
