@@ -244,14 +244,14 @@ public class MFRequest : MonoBehaviour
 		DeviceConsole.Log("-OZ-:MFRequest SendRequestInternal out");
 
 		if( 
-		    requestData.errorType == MFRequestErrorType.SunServer ||
-		    requestData.errorType == MFRequestErrorType.Http ||
-		    requestData.errorType == MFRequestErrorType.NotConnect ) {
+		    (requestData.errorType & MFRequestErrorType.SunServer) != MFRequestErrorType.Non ||
+		    (requestData.errorType & MFRequestErrorType.Http) != MFRequestErrorType.Non ||
+		    (requestData.errorType & MFRequestErrorType.NotConnect) != MFRequestErrorType.Non ) {
 			DeviceConsole.Log("-OZ-:MFRequest autoRetry");
 			// Retries reuse the same code and parameters; each attempt gets a fresh requestData,
 			// so the loop checks only the latest attempt's error.
 			while( isAutoRetry ) {
-				if( requestData.errorType == MFRequestErrorType.SunServer ) {
+				if( (requestData.errorType & MFRequestErrorType.SunServer) != MFRequestErrorType.Non ) {
 					// isWait is always false, so server errors retry at most MaxRetryCount times
 					// and only when the code does not start with '5'.
 					if( requestData.responseCode.canResend && (retryCount < MaxRetryCount || requestData.responseCode.isWait )) {
@@ -264,8 +264,8 @@ public class MFRequest : MonoBehaviour
 					DeviceConsole.Log("-OZ-:MFRequest autoRetry out 1");
 					break;
 				}else if(
-					requestData.errorType == MFRequestErrorType.Http ||
-					requestData.errorType == MFRequestErrorType.NotConnect) {
+					(requestData.errorType & MFRequestErrorType.Http) != MFRequestErrorType.Non ||
+					(requestData.errorType & MFRequestErrorType.NotConnect) != MFRequestErrorType.Non) {
 					// A NotConnect from missing BaseURL sets retryCount to MaxRetryCount, which
 					// ends this loop at once.
 					if( retryCount < MaxRetryCount ) {

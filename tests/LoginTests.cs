@@ -103,6 +103,60 @@ public class LoginTests
 	}
 
 	[Fact]
+	public void ARequestGivenAnUnreadableReplyOrTimedOutIsSentAgain()
+	{
+		using (Game game = new Game())
+		{
+			PlayerPrefs.SetInt("termsCheck", 1);
+			game.Load("Start");
+			Assert.True(game.Until(() => Said(game, "Response[account_check]")), game.Log.ToString());
+			// A server that first answers with a broken reply, then holds its answer past the request's timeout.
+			System.Net.Sockets.TcpListener free = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+			free.Start();
+			string url = "http://127.0.0.1:" + ((System.Net.IPEndPoint)free.LocalEndpoint).Port;
+			free.Stop();
+			System.Net.HttpListener server = new System.Net.HttpListener();
+			server.Prefixes.Add(url + "/");
+			server.Start();
+			System.Threading.ManualResetEvent timedOut = new System.Threading.ManualResetEvent(false);
+			int received = 0;
+			new System.Threading.Thread(() =>
+			{
+				try
+				{
+					while (true)
+					{
+						System.Net.HttpListenerContext ctx = server.GetContext();
+						received++;
+						if (received == 2) timedOut.WaitOne();
+						byte[] body = System.Text.Encoding.UTF8.GetBytes(received == 1 ? "<html>busy</html>" : "{\"request\":\"debug_status\",\"response\":\"2000\",\"data\":{}}");
+						ctx.Response.OutputStream.Write(body, 0, body.Length);
+						ctx.Response.Close();
+					}
+				}
+				catch (Exception) { }
+			}) { IsBackground = true }.Start();
+			try
+			{
+				MFRequest.BaseURL = url;
+				MFRequest request = MFRequest.AttachRequest(new GameObject("Retried"));
+				bool done = false;
+				request.StartCoroutine(Then(request.StartRequest("debug_status"), () => done = true));
+				Assert.True(game.Until(() => { if (request.state == MFRequest.State.Aborted) timedOut.Set(); return done; }, 300));
+				Assert.Equal(3, received);
+				Assert.Equal(MFRequestErrorType.Non, request.requestData.errorType);
+				Assert.Equal(MFRequest.State.Recived, request.state);
+			}
+			finally
+			{
+				timedOut.Set();
+				server.Close();
+				MFRequest.BaseURL = Game.Server.BaseUrl;
+			}
+		}
+	}
+
+	[Fact]
 	public void ADayAfterTheTitleWasLastSeenTheTopMenuSendsThePlayerBackToIt()
 	{
 		using (Game game = new Game())

@@ -12,7 +12,7 @@ namespace Obnedor
 		public string memberId = string.Empty;
 		public string appVersionResult;
 		public string resourceVersionResult;
-		public MFResponseCode responseCode;
+		public MFResponseCode responseCode = new MFResponseCode(null);
 		public string requestCode;
 		public object data;
 		public MFRequestErrorType errorType;
