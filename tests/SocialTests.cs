@@ -183,6 +183,39 @@ public class SocialTests
 	}
 
 	[Fact]
+	public void TheHandoverScreenRefusesAWrongCodeAndMovesThePlayerWithTheRightOne()
+	{
+		string code;
+		int member;
+		using (Game old = NewPlayer())
+		{
+			member = Saved.UserID;
+			code = IssueHandoverCode(old);
+		}
+		string data = Game.NewDataFolder();
+		using (Game now = NewPlayer(data))
+		{
+			now.Load("Handover");
+			now.Send("KeyInput", "Insert", "ZZZZ-ZZZZ");
+			now.Send("DoHandoverButton", "OnClick");
+			Assert.True(now.UntilScreen("引き継ぎコードが間違っています"), now.Screen);
+			Assert.NotEqual(member, Saved.UserID);
+			now.Send("LeftButton", "OnClick");
+			now.Load("Handover");
+			now.Send("KeyInput", "Insert", code);
+			now.Send("DoHandoverButton", "OnClick");
+			Assert.True(now.UntilScreen("データの引き継ぎが\\n完了しました。"), now.Screen);
+			Assert.True(now.Until(() => { now.Send("LeftButton", "OnClick"); return EngineHost.CurrentScene == "Title"; }));
+		}
+		using (Game again = new Game(data))
+		{
+			again.Load("Start");
+			Assert.True(again.Until(() => again.Log.ToString().Contains("Response[account_check]")), again.Log.ToString());
+			Assert.Equal(member, Saved.UserID);
+		}
+	}
+
+	[Fact]
 	public void CancellingUnlocksAndAWrongCodeIsRefused()
 	{
 		using (Game game = NewPlayer())

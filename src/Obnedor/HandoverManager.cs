@@ -40,22 +40,20 @@ namespace Obnedor
 			yield return StartCoroutine(req.StartRequest("handover_regist", param));
 			
 			// 正常終了
-			if(req.requestData.errorType == MFRequestErrorType.Non || req.requestData.errorType == MFRequestErrorType.ResourceVersion){
+			if((req.requestData.errorType == MFRequestErrorType.Non || req.requestData.errorType == MFRequestErrorType.ResourceVersion) && req.requestData.responseCode.isSuccess){
 				DataManager dataManager = DataManager.GetDataManager();
 				dataManager.systemSaveData.HandoverLockOFF();				// ハンドオーバーロック解除
+				APIUserDataResult data = new APIUserDataResult(req.requestData.data.ToSimpleDictionary());
+				yield return StartCoroutine(DataManager.GetDataManager().SetDataFromAPIResult(data));
+				DataManager.GetDataManager().WriteSaveData();
 				TwoButtonPopup popup = TwoButtonPopup.Create ();
 				popup.SetButtonLeft ("ＯＫ", () => {
 					SceneChange("Title", FadeType.Now_Now);
 				});
 				popup.SetTexts("お知らせ","データの引き継ぎが\n完了しました。");
-				
-				// The server data is applied and written to the save only after the popup is
-				// created, so pressing OK early can change scene before saving ends.
-				APIUserDataResult data = new APIUserDataResult(req.requestData.data.ToSimpleDictionary());
-				yield return StartCoroutine(DataManager.GetDataManager().SetDataFromAPIResult(data));
-				DataManager.GetDataManager().WriteSaveData();
 			}
-			else if(req.requestData.errorType == MFRequestErrorType.SunServer)
+			// A code the server refuses comes back as a reply with a failure code and no error bit.
+			else if(req.requestData.errorType == MFRequestErrorType.SunServer || req.requestData.errorType == MFRequestErrorType.Non || req.requestData.errorType == MFRequestErrorType.ResourceVersion)
 			{
 				TwoButtonPopup popup = TwoButtonPopup.Create ();
 				popup.SetButtonLeft ("ＯＫ", () => {
@@ -68,7 +66,7 @@ namespace Obnedor
 				}
 				else
 				{
-					popup.SetTexts("エラー","想定外のエラーが\n発生しています。\n"  + req.requestData.responseCode.ToString());
+					popup.SetTexts("エラー","想定外のエラーが\n発生しています。\n"  + req.requestData.responseCode.code);
 				}
 			}
 		}
