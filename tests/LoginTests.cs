@@ -11,6 +11,16 @@ public class LoginTests
 
 	static IEnumerator Then(IEnumerator first, Action after) { yield return first; after(); }
 
+	/// <summary>The address of a port on this machine that nothing listens on.</summary>
+	static string FreeUrl()
+	{
+		System.Net.Sockets.TcpListener free = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+		free.Start();
+		string url = "http://127.0.0.1:" + ((System.Net.IPEndPoint)free.LocalEndpoint).Port;
+		free.Stop();
+		return url;
+	}
+
 	/// <summary>Changes the player's free items on the server, as the debug screen does.</summary>
 	static void DebugStatus(Game game, string param)
 	{
@@ -90,10 +100,7 @@ public class LoginTests
 			Assert.True(game.Until(() => Said(game, "chapterEV_flow2")));
 			game.Run(1);
 			game.Send("PopupRoot/TwoButtonPopupLeft(Clone)/LeftButton", "OnClick");
-			System.Net.Sockets.TcpListener closed = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-			closed.Start();
-			MFRequest.BaseURL = "http://127.0.0.1:" + ((System.Net.IPEndPoint)closed.LocalEndpoint).Port;
-			closed.Stop();
+			MFRequest.BaseURL = FreeUrl();
 			game.Send("Shop", "OnClick");
 			Assert.True(game.UntilScreen("通信エラーが発生しました"), game.Screen);
 			game.Run(1);
@@ -105,16 +112,10 @@ public class LoginTests
 	[Fact]
 	public void ARequestGivenAnUnreadableReplyOrTimedOutIsSentAgain()
 	{
-		using (Game game = new Game())
+		using (Game game = Registered())
 		{
-			PlayerPrefs.SetInt("termsCheck", 1);
-			game.Load("Start");
-			Assert.True(game.Until(() => Said(game, "Response[account_check]")), game.Log.ToString());
 			// A server that first answers with a broken reply, then holds its answer past the request's timeout.
-			System.Net.Sockets.TcpListener free = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-			free.Start();
-			string url = "http://127.0.0.1:" + ((System.Net.IPEndPoint)free.LocalEndpoint).Port;
-			free.Stop();
+			string url = FreeUrl();
 			System.Net.HttpListener server = new System.Net.HttpListener();
 			server.Prefixes.Add(url + "/");
 			server.Start();

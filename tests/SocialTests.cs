@@ -207,12 +207,8 @@ public class SocialTests
 			Assert.True(now.UntilScreen("データの引き継ぎが\\n完了しました。"), now.Screen);
 			Assert.True(now.Until(() => { now.Send("LeftButton", "OnClick"); return EngineHost.CurrentScene == "Title"; }));
 		}
-		using (Game again = new Game(data))
-		{
-			again.Load("Start");
-			Assert.True(again.Until(() => again.Log.ToString().Contains("Response[account_check]")), again.Log.ToString());
+		using (Game.Registered(data))
 			Assert.Equal(member, Saved.UserID);
-		}
 	}
 
 	[Fact]
